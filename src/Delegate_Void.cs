@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Callback with no arguments.
+/// </summary>
+public delegate void Delegate_Void();

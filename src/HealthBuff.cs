@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HealthBuff : BaseBuff
+{
+	public void Show()
+	{
+		SetBuff ();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+
+/// <summary>
+/// Plain data holder. Both fields stay zero until assigned.
+/// </summary>
+public class Info
+{
+    public int health, damage;
+}

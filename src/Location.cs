@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Side of the screen.
+/// </summary>
+public enum Location
+{
+	Left,
+	Right
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Touchable object kinds that ITouchableObject reports.
+/// </summary>
+public enum TouchableObjectType
+{
+	Hero,
+	Enemy,
+	Trap
+}
