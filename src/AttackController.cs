@@ -121,7 +121,7 @@ public class AttackController : BaseObject {
 
         // An enemy unit that hunts heroes moves on to the next hero once no attack has anything in
         // range.
-        if (thisTurret.isEnemy && thisTurret.targetPriority == TargetPriority.Hero && empty && !thisTurret.moveObject.isMoving)
+        if (thisTurret.isEnemy && thisTurret.targetPriority == TargetPriority.Heroes && empty && !thisTurret.moveObject.isMoving)
         {
             thisTurret.GoToNextHero();
         }

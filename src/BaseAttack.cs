@@ -305,7 +305,7 @@ public class BaseAttack : BaseObject
             // tutorial window is shown and traps are activated.
             if (transform.parent.gameObject.name == "Archer")
             {
-                if (GameWindow.runtime.tutorialStep == 3 && RuntimeGDK.runtime.tutorialType == TutorialType.OldTutor)
+                if (GameWindow.runtime.tutorialStep == 3 && RuntimeGDK.runtime.tutorialType == TutorialTypes.OldTutor)
                 {
                     GameWindow.runtime.tutorial.ShowTutorWindow("T1_R44", false, 0, false, 0);
                     FillGrid.runtime.ActivateGroup(0);

@@ -534,7 +534,7 @@ public class BaseTrap : BaseObject
 			}
         }
         
-        if(RuntimeGDK.runtime.tutorialType == TutorialType.Level1 && GameWindow.runtime.tutorialStep == 4 
+        if(RuntimeGDK.runtime.tutorialType == TutorialTypes.Level1 && GameWindow.runtime.tutorialStep == 4 
            && notNullTurrets.Count > 0 && !notNullTurrets[0].isDead)
         {
             GameWindow.runtime.tutorial.ShowTutorWindow("T1_R55");

@@ -102,7 +102,7 @@ public class BtnIngamePotion : MonoBehaviour {
     void OnPress(bool pressed)
     {
         // Presses are blocked at this tutorial step.
-        if (RuntimeGDK.runtime.tutorialType == TutorialType.Spawns)
+        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Spawns)
         {
 			if (GameWindow.runtime.tutorialStep == 11)
 			{
@@ -166,7 +166,7 @@ public class BtnIngamePotion : MonoBehaviour {
     /// </summary>
     void fire(MovingTurret hero, Vector2 touchPos)
     {
-        if (potion.potionParams.type == PotionModifyers.PotionType.AttackSpeed)
+        if (potion.potionParams.type == PotionModifyers.PotionType.AtkSpeed)
         {
 			SoundConstructor.runtime.SoundPlay("banka", false);
 
@@ -180,7 +180,7 @@ public class BtnIngamePotion : MonoBehaviour {
             useDamage(hero);
             RuntimeGDK.IsPotionsFired = true;
 
-			if (RuntimeGDK.runtime.tutorialType == TutorialType.Spawns)
+			if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Spawns)
 			{
 				// Using a damage potion moves the tutorial on from this step.
 				if (GameWindow.runtime.tutorialStep == 12)

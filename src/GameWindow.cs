@@ -1569,7 +1569,7 @@ public class GameWindow : BaseWindow
                     gainedStars = 1;
                 }
 
-                if ( Common.getLoadedLevelInfo().mode == LevelMode.Classic )
+                if ( Common.getLoadedLevelInfo().mode == LevelModeType.Normal )
                 {
                     // Only an improvement is saved, and only then does the star animation play. A
                     // replay with fewer stars keeps the old result.
@@ -1610,7 +1610,7 @@ public class GameWindow : BaseWindow
                 LevelInfo li = RuntimeGDK.runtime.levels[Common.getLoadedLevelInfo().levelNum];
                 gainedStars = levelStars;
 
-                if (Common.getLoadedLevelInfo().mode == LevelMode.Classic) {
+                if (Common.getLoadedLevelInfo().mode == LevelModeType.Normal) {
                     if (gainedStars > li.gainedStars) {
                         RuntimeGDK.runtime.isMustShowStarAnimation = true;
                         RuntimeGDK.runtime.showStarAnimationForLevelNum = li.num;

@@ -78,7 +78,7 @@ public class Inventory_BtnInfoType : MonoBehaviour
 		{
 			return;
 		}
-		if (type == WindowInventory.ShowingInfoType.Equipment)
+		if (type == WindowInventory.ShowingInfoType.Heroes)
 		{
 			OnClick();
 			defaultclick = true;

@@ -43,7 +43,7 @@ public class Inventory_InventoryItem : Inventory_BaseItem
 		{
 			available = false;
 		}
-		else if (WindowInventory.runtime.selectedInfoTypeBtn.type == WindowInventory.ShowingInfoType.Equipment &&
+		else if (WindowInventory.runtime.selectedInfoTypeBtn.type == WindowInventory.ShowingInfoType.Heroes &&
 				 ((itemInfo.heroes & WindowInventory.runtime.selectedHero.heroName) == 0))
 		{
 			available = false;

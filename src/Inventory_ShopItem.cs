@@ -44,7 +44,7 @@ public class Inventory_ShopItem : Inventory_BaseItem
 		
 		icon_Hero.spriteName = "ico_hero_body_1";
 		
-		if (itemInfo.type == ItemType.Weapon)
+		if (itemInfo.type == ItemType.Attack)
 		{
 			atacka += itemInfo.itemParams.bonusDmg_abs.ToString("F0");
 			icon_hp.spriteName = "ico_hero_attack_1";
@@ -74,7 +74,7 @@ public class Inventory_ShopItem : Inventory_BaseItem
 				icon_Hero.spriteName = "ico_potion_validity_1";
 				hp += Localization.Localize("immunity");//"иммунитет"
 			}
-			else if (itemInfo.potionParams.type == PotionModifyers.PotionType.AttackSpeed)
+			else if (itemInfo.potionParams.type == PotionModifyers.PotionType.AtkSpeed)
 			{
 				icon_hp.spriteName = "ico_hero_attack_speed_1";
 				icon_Hero.spriteName = "ico_potion_validity_1";
@@ -127,7 +127,7 @@ public class Inventory_ShopItem : Inventory_BaseItem
 		// Only one of atacka and hp is filled for any item type, so joining them shows a single
 		// stat.
 		lbl_HP.text = atacka + hp;
-		if (itemInfo.colorInShop == Item.ShopItemColors.Normal)
+		if (itemInfo.colorInShop == Item.ShopItemColors.Gray)
 		{
 			sprite_bg_name.spriteName = "plane_under_name";
 		}
@@ -178,7 +178,7 @@ public class Inventory_ShopItem : Inventory_BaseItem
 		if (itemIn.type == ItemType.Potion)
 		{
 			//attack speed
-			if (itemIn.potionParams.type == PotionModifyers.PotionType.AttackSpeed)
+			if (itemIn.potionParams.type == PotionModifyers.PotionType.AtkSpeed)
 			{
 				if (itemIn.potionParams.size == PotionModifyers.PotionSize.Small)
 				{

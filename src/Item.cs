@@ -29,10 +29,9 @@ public class Item
         {
             int basePrice = CurBuyPrice;
             float percent = ItemsKeeper.runtime.SellPercent; ;
-            if (GlobalDataKeeper.boughtUpgrades.Contains((int)GlobalUpgrades.ArmorUpgrades))
+            if (GlobalDataKeeper.boughtUpgrades.Contains((int)TrapsUpgrades.PlusGoldPercentOnSell))
             {
-                // The upgrade value is a whole percent, so 10 adds 0.1 to the sell fraction; it is
-                // only checked when the armor upgrade is owned.
+                // The upgrade value is a whole percent, so 10 adds 0.1 to the sell fraction.
                 percent += RuntimeGDK.runtime.GetUpgradeValue(TrapsUpgrades.PlusGoldPercentOnSell) / 100f;
             }
             // Ceiling rounds the sell price up: price 15 at 0.5 gives 7.5, which becomes 8.

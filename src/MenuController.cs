@@ -24,6 +24,16 @@ public class MenuController : MonoBehaviour
         Game = 5
     }
 
+    /// <summary>
+    /// Windows of the LevelSelect scene by their place in windowTransformList: the map with its
+    /// header, and the main window, which opens as a popup over the map.
+    /// </summary>
+    public enum MENU_ID
+    {
+        MAP = 0,
+        LEVEL_SELECT = 1
+    }
+
     public delegate void TransitWindowClosed();
     public event TransitWindowClosed OnTransitWindowClosed;
 
@@ -181,6 +191,11 @@ public class MenuController : MonoBehaviour
                 popupsWindowsHistory.Push(popupWindow);
             }
         }
+    }
+
+    public void OpenWindow(MENU_ID window)
+    {
+        OpenWindow((int)window, true);
     }
 
     void OnGUI()

@@ -262,7 +262,7 @@ public class MovingTurret : BaseObject
             {
                 GoToTarget();
             }
-            else if (targetPriority == TargetPriority.Hero)
+            else if (targetPriority == TargetPriority.Heroes)
             {
                 GoToNextHero();
             }
@@ -515,7 +515,7 @@ public class MovingTurret : BaseObject
     /// unit still reflects the full incoming amount. The reflected hit passes a null attacker, so
     /// reflections never bounce back.
     /// </summary>
-    public void Damage(float damage, MovingTurret attacker)
+    public void Damage(float damage, MovingTurret attacker = null)
     {
         if(isDead)
         {
@@ -540,7 +540,7 @@ public class MovingTurret : BaseObject
         }
         // Tutorial hook: this fires on any hit to "Bear" during the first-level step 11, including
         // repeat hits. The item grant is guarded so it is saved only once.
-        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.FirstLevel && GameWindow.runtime.tutorialStep == 11 &&
+        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Level1 && GameWindow.runtime.tutorialStep == 11 &&
             gameObject.name == "Bear")
         {
             if(!(ItemsKeeper.runtime.buyedItems.Contains(63)))
@@ -808,7 +808,7 @@ public class MovingTurret : BaseObject
                 attackController.StartAttack(null);
             }
         }
-        if (targetPriority == TargetPriority.Hero)
+        if (targetPriority == TargetPriority.Heroes)
         {
             GoToNextHero();
         }

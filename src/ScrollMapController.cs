@@ -113,9 +113,9 @@ public class ScrollMapController : MonoBehaviour {
 
             Touch[] touches = Input.touches;
 
-            // && binds before ||. This returns unless at least one touch is in Began, and also
+            // && binds before ||. This returns unless at least one touch has moved, and also
             // when both have ended.
-            if (touches[0].phase != TouchPhase.Began && touches[1].phase != TouchPhase.Began || touches[0].phase
+            if (touches[0].phase != TouchPhase.Moved && touches[1].phase != TouchPhase.Moved || touches[0].phase
                 == TouchPhase.Ended && touches[1].phase == TouchPhase.Ended)
             {
                 lastDistance = 0;

@@ -336,7 +336,7 @@ public class TempLevelController : BaseObject
 		RuntimeGDK.runtime.lastPlayedLevel = RuntimeGDK.runtime.levels[FillGrid.runtime.curLevelInfo.levelNum];
 
 
-		if (FillGrid.runtime.curLevelInfo.mode == LevelModeType.Campaign)
+		if (FillGrid.runtime.curLevelInfo.mode == LevelModeType.Normal)
 		{
 
 			// A tutorial is chosen only while its PlayerPrefs flag is unset; once seen, levels 1
@@ -474,7 +474,7 @@ public class TempLevelController : BaseObject
 		// The low-lives alarm runs at 5 or fewer lives in campaign and 2 or fewer in unique mode,
 		// and stops once lives rise above.
 		showLiveViewTime = false;
-		if (lives <= 5 && (Common.getLoadedLevelInfo().mode == LevelModeType.Campaign))
+		if (lives <= 5 && (Common.getLoadedLevelInfo().mode == LevelModeType.Normal))
 		{
 			showLiveViewTime = true;
 		}

@@ -291,7 +291,7 @@ public class TouchHandler : MonoBehaviour
     {
         // In the comics tutorial, releasing a held hero at step 9 advances the tutorial, whatever
         // the touch ends on.
-        if (RuntimeGDK.runtime.tutorialType == TutorialType.Withcomics)
+        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Withcomics)
         {
             if (GameWindow.runtime.tutorialStep == 9)
             {

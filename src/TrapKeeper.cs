@@ -111,7 +111,7 @@ public class TrapKeeper : MonoBehaviour
             BaseTrap trapComp = trap.GetComponent<BaseTrap>();
             // A trap tied to an upgrade is skipped until the player's step for that upgrade
             // reaches the trap's upgradeStep; with step 2 and upgradeStep 3 the trap is left out.
-            if (trapComp.dependentFromUpgrade != LegendaryUpgradeType.none
+            if (trapComp.dependentFromUpgrade != TrapsUpgrades.None
                 && RuntimeGDK.runtime.GetUpgradeStep(trapComp.dependentFromUpgrade) < trapComp.upgradeStep)
             {
                 continue;

@@ -11,5 +11,8 @@ public enum TutorialTypes	{
 	Level12,
 	Level14,
 	Shop,
-	None
+	None,
+	OldTutor,
+	Spawns,
+	Withcomics
 }

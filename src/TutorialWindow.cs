@@ -107,7 +107,7 @@ public class TutorialWindow : MonoBehaviour
         SendTutorNext();
     }
 	
-	 public void SetTarget(Transform[] targets, bool isGUIobject)
+	 public void SetTarget(Transform[] targets, bool isGUIobject = false)
     {
         // The single arrow only positions the window and is hidden; each target gets its own
         // pointer clone. Targets must not be empty.
@@ -152,7 +152,7 @@ public class TutorialWindow : MonoBehaviour
        
     }
 	
-    public void SetTarget(Transform target, bool isGUIobject, Vector2 shift = new Vector2())
+    public void SetTarget(Transform target, bool isGUIobject = false, Vector2 shift = new Vector2())
     {
         arrow.gameObject.SetActive(true);
         

@@ -78,6 +78,8 @@ public class PotionModifyers {
 		Invulnerable = 2,
 		Life = 3,
 		MovingSpeed = 4,
+		Invisible = 5,
+		Freeze = 6,
 	}
 
 	public float duration;

@@ -1475,7 +1475,7 @@ public class WindowInventory : MonoBehaviour
 		// default values
 		
 		var curDamage = hero.CurDamage;
-		var curHealth = hero.CurHealth;
+		float curHealth = hero.CurHealth;
 			// add damage and health depending on the equipped items
 		
 		float itemDamage = 0;

@@ -184,7 +184,7 @@ public class WindowPotions : MonoBehaviour
         if (category == WindowInventory.ItemsCategories.Artefact) {
 			items.RemoveAll(a => a.potionParams.type != PotionModifyers.PotionType.MovingSpeed);
         }
-        else if (category == WindowInventory.ItemsCategories.Damage) {
+        else if (category == WindowInventory.ItemsCategories.Attack) {
 			items.RemoveAll(a => a.potionParams.type != PotionModifyers.PotionType.Freeze 
 			                     && a.potionParams.type != PotionModifyers.PotionType.Damage);
         }

@@ -1,0 +1,153 @@
+// The start's part of the host: finds objects by name and turns the player's commands into input,
+// as the device and Unity would.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public class Driver
+{
+    /// <summary>Starts the game from scene 0 with its data in the given folder.</summary>
+    public static Driver Start(string dataFolder)
+    {
+        SceneList.Register();
+        Host.Boot(dataFolder);
+        return new Driver();
+    }
+
+    /// <summary>The active object with that name, or whose path ends with it (A/B).</summary>
+    public static GameObject Find(string name, bool activeOnly = true)
+    {
+        string[] parts = name.Split('/');
+        foreach (GameObject go in Host.AllObjects())
+        {
+            if (activeOnly && !go.activeInHierarchy) continue;
+            Transform t = go.transform;
+            bool match = true;
+            for (int i = parts.Length - 1; i >= 0 && match; i--, t = t == null ? null : t.parent)
+                match = t != null && t.name == parts[i];
+            if (match) return go;
+        }
+        return null;
+    }
+
+    static GameObject Need(string name, bool activeOnly = true)
+    {
+        GameObject go = Find(name, activeOnly);
+        if (go == null) throw new ArgumentException("no " + (activeOnly ? "active " : "") + "object " + name);
+        return go;
+    }
+
+    public void Wait(float seconds) { Host.Wait(seconds); }
+
+    /// <summary>NGUI press, release and click on the object, then one frame.</summary>
+    public void Click(string name)
+    {
+        GameObject go = Need(name);
+        UICamera.currentTouch = new UICamera.MouseOrTouch { pos = ScreenPoint(go), current = go, pressed = go };
+        UICamera.Notify(go, "OnPress", true);
+        UICamera.Notify(go, "OnPress", false);
+        UICamera.Notify(go, "OnClick", null);
+        Host.Frame();
+    }
+
+    /// <summary>The screen point of an object, seen by the camera that draws its layer.</summary>
+    public static Vector2 ScreenPoint(GameObject go)
+    {
+        Camera cam = Camera.allCameras.Where(c => (c.cullingMask & (1 << go.layer)) != 0).OrderByDescending(c => c.depth).FirstOrDefault() ?? Camera.main;
+        return cam == null ? Vector2.zero : (Vector2)cam.WorldToScreenPoint(go.transform.position);
+    }
+
+    public void Tap(string name)
+    {
+        Vector2 p = ScreenPoint(Need(name));
+        Input.QueueTouch(0, TouchPhase.Began, p);
+        Input.QueueTouch(0, TouchPhase.Ended, p);
+        Host.Frame();
+        Host.Frame();
+    }
+
+    public void Drag(string from, string to)
+    {
+        Vector2 a = ScreenPoint(Need(from)), b = ScreenPoint(Need(to));
+        Input.QueueTouch(0, TouchPhase.Began, a);
+        for (int i = 1; i <= 5; i++) Input.QueueTouch(0, TouchPhase.Moved, Vector2.Lerp(a, b, i / 5f));
+        Input.QueueTouch(0, TouchPhase.Ended, b);
+        for (int i = 0; i < 7; i++) Host.Frame();
+    }
+
+    public void Back()
+    {
+        Input.QueueKey(KeyCode.Escape);
+        Host.Frame();
+    }
+
+    public void Activate(string name)
+    {
+        Need(name, false).SetActive(true);
+        Host.Frame();
+    }
+
+    public void Type(string name, string text)
+    {
+        Need(name).GetComponent<UIInput>().Type(text);
+        Host.Frame();
+    }
+
+    public void Quit() { Host.Quit(); }
+
+    static bool Clickable(GameObject go)
+    {
+        if (go.GetComponent<BaseButton>() != null) return true;
+        Collider c = go.GetComponent<Collider>();
+        if (c == null || !c.enabled || go.layer != LayerMask.NameToLayer("GUI")) return false;
+        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+            for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null) return true;
+        return false;
+    }
+
+    /// <summary>What the player sees: the scene, the open windows, the labels' text and the buttons.</summary>
+    public string Show()
+    {
+        var sb = new StringBuilder();
+        sb.AppendLine("scene: " + Application.loadedLevelName);
+        var active = Host.AllObjects().Where(g => g.activeInHierarchy).ToList();
+        var windows = active.Where(g => g.GetComponents<MonoBehaviour>().Any(m => m is BaseWindow || m.GetType().Name.Contains("Window"))).Select(g => g.name).Distinct();
+        sb.AppendLine("windows: " + string.Join(", ", windows));
+        foreach (GameObject g in active)
+        {
+            UILabel l = g.GetComponent<UILabel>();
+            if (l != null && l.enabled && l.text.Trim().Length > 0 && l.alpha > 0) sb.AppendLine("  " + g.name + ": " + l.text.Replace("\n", " / "));
+        }
+        sb.AppendLine("buttons: " + string.Join(", ", active.Where(Clickable).Select(g => g.name)));
+        return sb.ToString();
+    }
+
+    /// <summary>Runs one typed command and returns what it prints.</summary>
+    public string Run(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#")) return "";
+        int sp = line.IndexOf(' ');
+        string cmd = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+        string[] two = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (rest.Length == 0 && cmd != "back" && cmd != "show" && cmd != "quit") return cmd + " needs an argument\n";
+        switch (cmd)
+        {
+            case "click": Click(rest); break;
+            case "tap": Tap(rest); break;
+            case "drag": Drag(two[0], two.Length > 1 ? two[1] : two[0]); break;
+            case "back": Back(); break;
+            case "activate": Activate(rest); break;
+            case "type": Type(two[0], two.Length > 1 ? two[1] : ""); break;
+            case "wait": Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "show": return Show();
+            case "quit": Quit(); break;
+            default: return "unknown command " + cmd + "\n";
+        }
+        return "";
+    }
+}

@@ -1,0 +1,288 @@
+// Stand-in for the Unity 4 engine (UnityEngine): colliders with simple shapes, trigger messages found
+// each frame, raycasts and layers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "GUI", "Hero", "Cell", "Enemy", "Trap", "Wall", "IngameCameraStuff" };
+
+        public int value;
+
+        public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
+        public static implicit operator int(LayerMask m) { return m.value; }
+        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+
+        public Rigidbody attachedRigidbody { get { return transform.GetComponentInParent<Rigidbody>(); } }
+
+        internal bool Live { get { return !destroyed && enabled && gameObject != null && gameObject.activeInHierarchy; } }
+
+        // World-space shape: an axis-aligned box (min, max), or a sphere when radius is set.
+        internal virtual void Shape(out Vector3 min, out Vector3 max, out float radius) { min = max = transform.position; radius = 0; }
+
+        internal static void Box(Transform t, Vector3 center, Vector3 size, out Vector3 min, out Vector3 max)
+        {
+            Vector3 c = t.TransformPoint(center);
+            Vector3 s = Vector3.Scale(size, t.lossyScale) / 2;
+            Quaternion r = t.rotation;
+            Vector3 ext = Vector3.zero;
+            foreach (Vector3 axis in new[] { Vector3.right * s.x, Vector3.up * s.y, Vector3.forward * s.z })
+            {
+                Vector3 w = r * axis;
+                ext += new Vector3(Math.Abs(w.x), Math.Abs(w.y), Math.Abs(w.z));
+            }
+            min = c - ext;
+            max = c + ext;
+        }
+
+        internal static float MaxScale(Transform t) { Vector3 s = t.lossyScale; return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
+
+        public bool Raycast(Ray ray, out RaycastHit hit, float distance)
+        {
+            hit = new RaycastHit();
+            Vector3 min, max;
+            float radius, d;
+            Shape(out min, out max, out radius);
+            if (radius > 0) d = Physics.RaySphere(ray, (min + max) / 2, radius);
+            else d = Physics.RayBox(ray, min, max);
+            if (d < 0 || d > distance) return false;
+            hit = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
+            return true;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        internal override void Shape(out Vector3 min, out Vector3 max, out float radius)
+        {
+            radius = 0;
+            Box(transform, center, size, out min, out max);
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+
+        internal override void Shape(out Vector3 min, out Vector3 max, out float r)
+        {
+            min = max = transform.TransformPoint(center);
+            r = radius * MaxScale(transform);
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        public float height = 2;
+        public int direction = 1;
+
+        internal override void Shape(out Vector3 min, out Vector3 max, out float r)
+        {
+            r = 0;
+            Vector3 size = Vector3.one * radius * 2;
+            size[direction] = Math.Max(height, radius * 2);
+            Box(transform, center, size, out min, out max);
+        }
+    }
+
+    public class MeshCollider : BoxCollider { }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic;
+        public bool useGravity = true;
+        public Vector3 velocity;
+        public float mass = 1;
+        [NonSerialized] bool sleeping;
+
+        public bool IsSleeping() { return sleeping; }
+        public void WakeUp() { sleeping = false; }
+        public void Sleep() { sleeping = true; }
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+        static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
+
+        internal static void Reset() { touching.Clear(); }
+
+        static List<Collider> Live()
+        {
+            var list = new List<Collider>();
+            foreach (GameObject go in Engine.AllObjects())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.components)
+                        if (c is Collider && ((Collider)c).enabled) list.Add((Collider)c);
+            return list;
+        }
+
+        static bool Overlap(Collider a, Collider b)
+        {
+            Vector3 amin, amax, bmin, bmax;
+            float ar, br;
+            a.Shape(out amin, out amax, out ar);
+            b.Shape(out bmin, out bmax, out br);
+            if (ar > 0 && br > 0) return (amin - bmin).sqrMagnitude <= (ar + br) * (ar + br);
+            if (ar > 0) return SphereBox(amin, ar, bmin, bmax);
+            if (br > 0) return SphereBox(bmin, br, amin, amax);
+            return amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z;
+        }
+
+        static bool SphereBox(Vector3 c, float r, Vector3 min, Vector3 max)
+        {
+            Vector3 p = new Vector3(Mathf.Clamp(c.x, min.x, max.x), Mathf.Clamp(c.y, min.y, max.y), Mathf.Clamp(c.z, min.z, max.z));
+            return (p - c).sqrMagnitude <= r * r;
+        }
+
+        static void Notify(Collider self, Collider other, string message)
+        {
+            Messages.Send(self.gameObject, message, other, true, SendMessageOptions.DontRequireReceiver);
+            Rigidbody rb = self.attachedRigidbody;
+            if (rb != null && rb.gameObject != self.gameObject)
+                Messages.Send(rb.gameObject, message, other, true, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>Finds trigger overlaps and sends OnTriggerEnter and OnTriggerExit to both sides.</summary>
+        internal static void Step()
+        {
+            List<Collider> all = Live();
+            var now = new HashSet<Tuple<Collider, Collider>>();
+            foreach (Collider a in all)
+            {
+                if (!a.isTrigger) continue;
+                foreach (Collider b in all)
+                {
+                    if (a == b || b.isTrigger && b.id < a.id) continue;
+                    if (Overlap(a, b)) now.Add(Tuple.Create(a, b));
+                }
+            }
+            foreach (var pair in touching.Where(p => !now.Contains(p)).ToList())
+            {
+                touching.Remove(pair);
+                if (!pair.Item1.Live || !pair.Item2.Live) continue;
+                Notify(pair.Item1, pair.Item2, "OnTriggerExit");
+                Notify(pair.Item2, pair.Item1, "OnTriggerExit");
+            }
+            foreach (var pair in now.Where(p => !touching.Contains(p)).ToList())
+            {
+                touching.Add(pair);
+                if (!pair.Item1.Live || !pair.Item2.Live) continue;
+                Notify(pair.Item1, pair.Item2, "OnTriggerEnter");
+                Notify(pair.Item2, pair.Item1, "OnTriggerEnter");
+            }
+            foreach (var pair in now)
+            {
+                if (!pair.Item1.Live || !pair.Item2.Live) continue;
+                Notify(pair.Item1, pair.Item2, "OnTriggerStay");
+                Notify(pair.Item2, pair.Item1, "OnTriggerStay");
+            }
+        }
+
+        internal static float RayBox(Ray ray, Vector3 min, Vector3 max)
+        {
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i];
+                if (Math.Abs(d) < 1e-9f)
+                {
+                    if (o < min[i] || o > max[i]) return -1;
+                    continue;
+                }
+                float t1 = (min[i] - o) / d, t2 = (max[i] - o) / d;
+                tmin = Math.Max(tmin, Math.Min(t1, t2));
+                tmax = Math.Min(tmax, Math.Max(t1, t2));
+            }
+            if (tmax < Math.Max(tmin, 0)) return -1;
+            return Math.Max(tmin, 0);
+        }
+
+        internal static float RaySphere(Ray ray, Vector3 c, float r)
+        {
+            Vector3 oc = ray.origin - c;
+            float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r;
+            float disc = b * b - q;
+            if (disc < 0) return -1;
+            float t = -b - (float)Math.Sqrt(disc);
+            if (t < 0) t = -b + (float)Math.Sqrt(disc);
+            return t < 0 ? -1 : t;
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Live())
+            {
+                RaycastHit h;
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out h, distance)) hits.Add(h);
+            }
+            return hits.ToArray();
+        }
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return RaycastAll(new Ray(origin, direction), distance, layerMask);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit[] all = RaycastAll(ray, distance, layerMask);
+            hit = all.OrderBy(h => h.distance).FirstOrDefault();
+            return all.Length > 0;
+        }
+
+        public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit hit;
+            return Raycast(ray, out hit, distance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit hit;
+            return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
+        }
+
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(start, end - start), out hit, (end - start).magnitude, layerMask);
+        }
+
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit hit;
+            return Linecast(start, end, out hit, layerMask);
+        }
+    }
+}
