@@ -53,7 +53,7 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationPause or OnApplicationQuit to every object, as the device does.</summary>
         public static void SendToAll(string message, object value = null)
         {
-            foreach (GameObject go in Engine.AllObjects().ToList())
+            foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy).ToList())
                 Messages.Send(go, message, value, value != null, SendMessageOptions.DontRequireReceiver);
         }
 
@@ -97,6 +97,9 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Physics.Reset();
+            Resources.Reset();
+            Serializer.Reset();
+            Application.OpenedURLs.Clear();
             Host.QuitRequested = false;
             Application.loadedLevel = -1;
             Application.loadedLevelName = "";
@@ -439,7 +442,7 @@ namespace UnityEngine
                 foreach (GameObject go in made)
                     if (go.activeInHierarchy) Activate(go);
                 if (!additive)
-                    foreach (GameObject go in AllObjects().ToList())
+                    foreach (GameObject go in AllObjects().Where(g => g.activeInHierarchy).ToList())
                         Messages.Send(go, "OnLevelWasLoaded", index, true, SendMessageOptions.DontRequireReceiver);
             }
         }

@@ -251,6 +251,8 @@ namespace UnityEngine
     {
         static Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
+        internal static void Reset() { cache.Clear(); }
+
         public static Object Load(string path)
         {
             Object o;

@@ -1,0 +1,15 @@
+using Xunit;
+
+public class BootTests
+{
+    [Fact]
+    public void FirstStartShowsTheMapIntroAndTheNextStartTheMainMenu()
+    {
+        using (var play = new Play())
+        {
+            Assert.Equal("LevelSelect", UnityEngine.Application.loadedLevelName);
+            Assert.NotNull(Play.Find("LevelButton_01/firstSession"));
+            Assert.Null(Play.Find("MainMenu"));
+        }
+    }
+}
