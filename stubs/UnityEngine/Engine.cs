@@ -388,12 +388,13 @@ namespace UnityEngine
                     Call(mb, "Start");
                 }
             }
-            foreach (MonoBehaviour mb in Running())
+            List<MonoBehaviour> running = Running();
+            foreach (MonoBehaviour mb in running)
                 if (mb.started && Runs(mb)) Call(mb, "Update");
             RunCoroutines(false);
             RunInvokes();
             Animation.StepAll();
-            foreach (MonoBehaviour mb in Running())
+            foreach (MonoBehaviour mb in running)
                 if (mb.started && Runs(mb)) Call(mb, "LateUpdate");
             RunCoroutines(true);
             foreach (var d in destroyQueue.Where(d => d.Value <= Time.time).ToList())

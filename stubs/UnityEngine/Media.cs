@@ -32,7 +32,17 @@ namespace UnityEngine
 
         static IEnumerable<Camera> Live() { return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled); }
 
-        public static Camera main { get { return Live().FirstOrDefault(c => c.tag == "MainCamera"); } }
+        [NonSerialized] static Camera cachedMain;
+
+        public static Camera main
+        {
+            get
+            {
+                if (cachedMain == null || !cachedMain.enabled || !cachedMain.gameObject.activeInHierarchy || cachedMain.tag != "MainCamera")
+                    cachedMain = Live().FirstOrDefault(c => c.tag == "MainCamera");
+                return cachedMain;
+            }
+        }
         public static Camera current { get { return main; } }
         public static Camera[] allCameras { get { return Live().ToArray(); } }
 
