@@ -192,9 +192,11 @@ public class LevelButton : MonoBehaviour {
 	}
 	
 	private void playFlagAnim() {
+		flagAnimFinished(null);
 	}
 	
 	public void flagAnimFinished(GameObject flag) {
+		LevelSelectWindow.runtime.openingAnimFinished();
 	}
 	
 	/// <summary>

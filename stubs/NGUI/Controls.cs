@@ -125,7 +125,6 @@ public class UICamera : MonoBehaviour
                 else if (mt.current != null) Notify(mt.current, "OnDrop", mt.pressed);
             }
             mt.pressed = null;
-            touches.Remove(t.fingerId);
         }
         currentTouchID = -1;
     }

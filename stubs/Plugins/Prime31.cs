@@ -24,6 +24,7 @@ public static class EtceteraAndroid
     {
         var n = new Notification { id = ++nextId, secondsFromNow = secondsFromNow, title = title, subtitle = subtitle };
         scheduled.Add(n);
+        Console.WriteLine("[notification in " + TimeSpan.FromSeconds(secondsFromNow) + "] " + subtitle);
         return n.id;
     }
 

@@ -76,8 +76,8 @@ namespace UnityEngine
         /// <summary>Queues a key press for one frame.</summary>
         public static void QueueKey(KeyCode key) { pending.Enqueue(() => downNow.Add(key)); pending.Enqueue(null); }
 
-        /// <summary>Queues one touch phase of a finger for one frame; Moved and Ended take the delta from the last position.</summary>
-        public static void QueueTouch(int finger, TouchPhase phase, Vector2 position)
+        /// <summary>Queues one touch phase of a finger for the next frame (with endFrame false, the next touch queued shares that frame); Moved and Ended take the delta from the last position.</summary>
+        public static void QueueTouch(int finger, TouchPhase phase, Vector2 position, bool endFrame = true)
         {
             pending.Enqueue(() =>
             {
@@ -86,7 +86,7 @@ namespace UnityEngine
                 touchList.Add(new Touch { fingerId = finger, phase = phase, position = position, deltaPosition = delta, tapCount = 1, deltaTime = Time.deltaTime });
                 if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) held.Remove(finger); else held[finger] = position;
             });
-            pending.Enqueue(null);
+            if (endFrame) pending.Enqueue(null);
         }
 
         public static bool HasPending { get { return pending.Count > 0; } }

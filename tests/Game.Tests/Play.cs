@@ -13,12 +13,17 @@ public class Play : IDisposable
     public readonly string Folder;
     public Driver Driver;
 
-    public Play(string folder = null)
+    /// <summary>Starts the game on a new data folder holding the given saved ints ("key=value").</summary>
+    public Play(params string[] savedInts)
     {
-        Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
+        File.WriteAllLines(Path.Combine(Folder, "PlayerPrefs.txt"), savedInts.Select(p => "i\t" + p.Replace("=", "\t")));
         Start();
     }
+
+    /// <summary>A player who has played before: the main menu shows at start.</summary>
+    public static Play Returning(params string[] savedInts) { return new Play(savedInts.Concat(new[] { "isMustShowFirstSessionAnim=0" }).ToArray()); }
 
     /// <summary>Starts (or restarts) the game on this data folder, as a new process would.</summary>
     public void Start()
