@@ -480,9 +480,11 @@ namespace UnityEngine
         {
             bool any = false;
             if (go == null) return false;
-            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+            Component[] comps = go.components.ToArray();
+            foreach (Component c in comps)
             {
-                if (mb.destroyed) continue;
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb == null || mb.destroyed) continue;
                 MethodInfo m = Find(mb.GetType(), name, hasArg);
                 if (m == null) continue;
                 any = true;

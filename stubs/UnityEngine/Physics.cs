@@ -142,16 +142,25 @@ namespace UnityEngine
             return list;
         }
 
-        static bool Overlap(Collider a, Collider b)
+        struct Shape
         {
-            Vector3 amin, amax, bmin, bmax;
-            float ar, br;
-            a.Shape(out amin, out amax, out ar);
-            b.Shape(out bmin, out bmax, out br);
-            if (ar > 0 && br > 0) return (amin - bmin).sqrMagnitude <= (ar + br) * (ar + br);
-            if (ar > 0) return SphereBox(amin, ar, bmin, bmax);
-            if (br > 0) return SphereBox(bmin, br, amin, amax);
-            return amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z;
+            public Vector3 min, max;
+            public float radius;
+        }
+
+        static Shape ShapeOf(Collider c)
+        {
+            Shape sh;
+            c.Shape(out sh.min, out sh.max, out sh.radius);
+            return sh;
+        }
+
+        static bool Overlap(Shape a, Shape b)
+        {
+            if (a.radius > 0 && b.radius > 0) return (a.min - b.min).sqrMagnitude <= (a.radius + b.radius) * (a.radius + b.radius);
+            if (a.radius > 0) return SphereBox(a.min, a.radius, b.min, b.max);
+            if (b.radius > 0) return SphereBox(b.min, b.radius, a.min, a.max);
+            return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y && a.min.z <= b.max.z && a.max.z >= b.min.z;
         }
 
         static bool SphereBox(Vector3 c, float r, Vector3 min, Vector3 max)
@@ -168,18 +177,19 @@ namespace UnityEngine
                 Messages.Send(rb.gameObject, message, other, true, SendMessageOptions.DontRequireReceiver);
         }
 
-        /// <summary>Finds trigger overlaps and sends OnTriggerEnter and OnTriggerExit to both sides.</summary>
+        /// <summary>Finds trigger overlaps and sends OnTriggerEnter and OnTriggerExit to both sides (the game has no OnTriggerStay).</summary>
         internal static void Step()
         {
             List<Collider> all = Live();
+            Shape[] shapes = all.Select(ShapeOf).ToArray();
             var now = new HashSet<Tuple<Collider, Collider>>();
-            foreach (Collider a in all)
+            for (int i = 0; i < all.Count; i++)
             {
-                if (!a.isTrigger) continue;
-                foreach (Collider b in all)
+                if (!all[i].isTrigger) continue;
+                for (int j = 0; j < all.Count; j++)
                 {
-                    if (a == b || b.isTrigger && b.id < a.id) continue;
-                    if (Overlap(a, b)) now.Add(Tuple.Create(a, b));
+                    if (i == j || all[j].isTrigger && all[j].id < all[i].id) continue;
+                    if (Overlap(shapes[i], shapes[j])) now.Add(Tuple.Create(all[i], all[j]));
                 }
             }
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList())
@@ -195,12 +205,6 @@ namespace UnityEngine
                 if (!pair.Item1.Live || !pair.Item2.Live) continue;
                 Notify(pair.Item1, pair.Item2, "OnTriggerEnter");
                 Notify(pair.Item2, pair.Item1, "OnTriggerEnter");
-            }
-            foreach (var pair in now)
-            {
-                if (!pair.Item1.Live || !pair.Item2.Live) continue;
-                Notify(pair.Item1, pair.Item2, "OnTriggerStay");
-                Notify(pair.Item2, pair.Item1, "OnTriggerStay");
             }
         }
 

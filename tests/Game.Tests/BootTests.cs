@@ -3,7 +3,7 @@ using Xunit;
 public class BootTests
 {
     [Fact]
-    public void FirstStartShowsTheMapIntroAndTheNextStartTheMainMenu()
+    public void StartsFromSceneZeroToTheMapIntroThenToTheMainMenu()
     {
         using (var play = new Play())
         {
@@ -11,5 +11,7 @@ public class BootTests
             Assert.NotNull(Play.Find("LevelButton_01/firstSession"));
             Assert.Null(Play.Find("MainMenu"));
         }
+        using (var play = Play.Returning())
+            Assert.NotNull(Play.Find("MainMenu"));
     }
 }
