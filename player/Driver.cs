@@ -126,6 +126,30 @@ public class Driver
         return sb.ToString();
     }
 
+    /// <summary>One object and its active children: sprites, labels, sliders, checkboxes, tweens and the sounds playing.</summary>
+    public string Show(string name)
+    {
+        var sb = new StringBuilder();
+        foreach (Transform t in Need(name).GetComponentsInChildren<Transform>())
+        {
+            var parts = new List<string>();
+            UISprite s = t.GetComponent<UISprite>();
+            if (s != null && s.spriteName.Length > 0 && s.alpha > 0) parts.Add("sprite " + s.spriteName);
+            UILabel l = t.GetComponent<UILabel>();
+            if (l != null && l.text.Length > 0) parts.Add("label \"" + l.text.Replace("\n", " / ") + "\"");
+            UISlider sl = t.GetComponent<UISlider>();
+            if (sl != null) parts.Add("slider " + sl.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+            UICheckbox c = t.GetComponent<UICheckbox>();
+            if (c != null) parts.Add(c.isChecked ? "checked" : "unchecked");
+            UITweener tw = t.GetComponent<UITweener>();
+            if (tw != null) parts.Add("tween " + (tw.enabled ? "on" : "off") + " at " + t.localPosition);
+            AudioSource a = t.GetComponent<AudioSource>();
+            if (a != null && a.isPlaying) parts.Add("playing" + (a.loop ? " loop" : "") + " volume " + a.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+            if (parts.Count > 0) sb.AppendLine("  " + t.name + ": " + string.Join(", ", parts));
+        }
+        return sb.ToString();
+    }
+
     /// <summary>Runs one typed command and returns what it prints.</summary>
     public string Run(string line)
     {
@@ -144,7 +168,7 @@ public class Driver
             case "activate": Activate(rest); break;
             case "type": Type(two[0], two.Length > 1 ? two[1] : ""); break;
             case "wait": Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "show": return Show();
+            case "show": return rest.Length == 0 ? Show() : Show(rest);
             case "quit": Quit(); break;
             default: return "unknown command " + cmd + "\n";
         }

@@ -41,17 +41,14 @@ using UnityEngine;
             if (isDone)
                 return;
 
-            // The call that finds the counter already at MaxCount marks it done. That takes
-            // MaxCount + 1 calls; for example, MaxCount 1 needs two calls.
+            counter++;
+            PlayerPrefs.SetInt(Type + "_count", counter);
+
+            // The call that brings the counter to MaxCount marks it done.
             if (counter == MaxCount)
             {
                 isDone = true;
                 PlayerPrefsX.SetBool(Type.ToString(), true);
-            }
-            else
-            {   
-                counter++;
-                PlayerPrefs.SetInt(Type + "_count", counter);
             }
         }
         

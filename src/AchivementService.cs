@@ -25,8 +25,7 @@ using UnityEngine;
         }
 
         /// <summary>
-        /// The second argument is how many counts are needed before the next Activate completes the
-        /// achievement.
+        /// The second argument is how many Activate calls complete the achievement.
         /// </summary>
         public AchivementService()
         {

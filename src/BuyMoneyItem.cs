@@ -179,7 +179,8 @@ public class BuyMoneyItem : MonoBehaviour {
 		
 		Dictionary<string, string> articlePar = new Dictionary<string, string>();
 		
-		switch (Common.getLoadedLevelInfo().mode) {
+		// The mode chosen on the map, which is the loaded level's mode; the inventory has no level to look up.
+		switch (Common.selectedLevelModType) {
 		case LevelModeType.Normal:articlePar.Add("normal", GlobalDataKeeper.currentLevelNum.ToString());break;
 		case LevelModeType.OneLife:articlePar.Add("one_life", GlobalDataKeeper.currentLevelNum.ToString());break;
 		default :articlePar.Add("one_wave", GlobalDataKeeper.currentLevelNum.ToString());break;

@@ -942,6 +942,8 @@ public class LevelSelectWindow : BaseWindow
 
   {
 
+    MenuController.runtime.OpenWindow(2, true);
+
   }
 
 

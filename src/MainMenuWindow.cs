@@ -78,6 +78,7 @@ public class MainMenuWindow : BaseWindow
 				LevelSelectWindow.runtime.centerOnObject(GetComponent<MapAppearingAnim>().go_mapCenterOnPoint, 1000, 0.1f);
 
 				MenuController.runtime.OpenWindow(0);
+				LevelSelectWindow.runtime.UiObjectsSetActive(true);
 			}
 			else{
 				GetComponent<MapAppearingAnim>().Reset(false, false);

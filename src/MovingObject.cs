@@ -463,7 +463,7 @@ public class MovingObject : BaseObject
                             SpawnController.runtime.currentQuantity -= 3;
                         }
                         
-                        thisTurret.Death();
+                        thisTurret.Death(false, true);
                         Destroy(gameObject);
                     }
                 }

@@ -289,9 +289,9 @@ public class TouchHandler : MonoBehaviour
     
     public void TouchEnded(SingleTouchController sender, SingleTouchEventArgs args)
     {
-        // In the comics tutorial, releasing a held hero at step 9 advances the tutorial, whatever
+        // In the level 1 tutorial, releasing a held hero at step 9 advances the tutorial, whatever
         // the touch ends on.
-        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Withcomics)
+        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Level1)
         {
             if (GameWindow.runtime.tutorialStep == 9)
             {

@@ -876,12 +876,15 @@ public class WindowInventory : MonoBehaviour
 		
 		GlobalDataKeeper.goldCount += sellPrice;
 		
-		// List.Remove drops only the first match, so one copy is sold when several copies of a
-		// potion are owned.
-		ItemsKeeper.runtime.buyedItems.Remove(curItem.id);
+		// Only the sold copy goes: a worn item leaves the hero, a bag item leaves the bag (List.Remove
+		// drops only the first match, so one of several copies is sold).
 		if(item is Inventory_EquippedItem)
 		{
 			ItemsKeeper.runtime.equippedItems[selectedHero.heroName].Remove(curItem.id);
+		}
+		else
+		{
+			ItemsKeeper.runtime.buyedItems.Remove(curItem.id);
 		}
 		ItemsKeeper.runtime.saveChangeableItems();
 		

@@ -130,6 +130,17 @@ public class UICamera : MonoBehaviour
     }
 }
 
+/// <summary>Forwards the chosen events of its object to target.</summary>
+public class UIForwardEvents : MonoBehaviour
+{
+    public GameObject target;
+    public bool onPress;
+    public bool onDrag;
+
+    void OnPress(bool pressed) { if (enabled && onPress && target != null) target.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver); }
+    void OnDrag(Vector2 delta) { if (enabled && onDrag && target != null) target.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver); }
+}
+
 public class UIEventListener : MonoBehaviour
 {
     public delegate void VoidDelegate(GameObject go);

@@ -88,8 +88,29 @@ public class GoogleSkuInfo
     public string priceCurrencyCode = "";
 }
 
-public static class GoogleIABManager
+/// <summary>The plugin's manager object: the store's answers to a purchase or a consume reach the game through it on a later frame.</summary>
+public class GoogleIABManager : MonoBehaviour
 {
+    static GoogleIABManager instance;
+    static List<Action> answers = new List<Action>();
+
+    internal static void Answer(Action a)
+    {
+        if (instance == null)
+        {
+            instance = new GameObject("GoogleIABManager").AddComponent<GoogleIABManager>();
+            DontDestroyOnLoad(instance.gameObject);
+        }
+        answers.Add(a);
+    }
+
+    void Update()
+    {
+        List<Action> now = answers.ToList();
+        answers.Clear();
+        now.ForEach(a => a());
+    }
+
     public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
     public static event Action<string> purchaseFailedEvent;
     public static event Action<GooglePurchase> purchaseSucceededEvent;
@@ -116,13 +137,14 @@ public static class GoogleIAB
 
     public static void purchaseProduct(string sku)
     {
-        if (paid) GoogleIABManager.Purchased(new GooglePurchase { productId = sku });
-        else GoogleIABManager.PurchaseFailed("payment declined");
+        Console.WriteLine("[billing] " + sku + ": " + (paid ? "paid" : "payment declined"));
+        if (paid) GoogleIABManager.Answer(() => GoogleIABManager.Purchased(new GooglePurchase { productId = sku }));
+        else GoogleIABManager.Answer(() => GoogleIABManager.PurchaseFailed("payment declined"));
     }
 
     public static void consumeProduct(string sku)
     {
-        if (paid) GoogleIABManager.Consumed(new GooglePurchase { productId = sku });
+        if (paid) GoogleIABManager.Answer(() => GoogleIABManager.Consumed(new GooglePurchase { productId = sku }));
     }
 }
 

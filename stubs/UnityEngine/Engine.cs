@@ -109,11 +109,24 @@ namespace UnityEngine
         internal static void Unroot(GameObject go) { roots.Remove(go); }
         internal static List<GameObject> Roots() { return roots.Where(r => !r.destroyed).ToList(); }
 
-        internal static IEnumerable<GameObject> AllObjects()
+        /// <summary>Every object of the scene, parents before children, as a list taken now.</summary>
+        internal static IEnumerable<GameObject> AllObjects() { return Collect(false); }
+
+        /// <summary>The objects active in the hierarchy, parents before children.</summary>
+        internal static List<GameObject> ActiveObjects() { return Collect(true); }
+
+        static List<GameObject> Collect(bool activeOnly)
         {
-            foreach (GameObject r in Roots())
-                foreach (Transform t in r.transform.SelfAndDescendants(true))
-                    yield return t.gameObject;
+            var list = new List<GameObject>();
+            foreach (GameObject r in Roots()) Collect(r.transform, activeOnly, list);
+            return list;
+        }
+
+        static void Collect(Transform t, bool activeOnly, List<GameObject> list)
+        {
+            if (activeOnly && !t.gameObject.activeSelf) return;
+            list.Add(t.gameObject);
+            foreach (Transform c in t.children) Collect(c, activeOnly, list);
         }
 
         static IEnumerable<MonoBehaviour> Behaviours(GameObject go)
@@ -362,10 +375,9 @@ namespace UnityEngine
         static List<MonoBehaviour> Running()
         {
             var list = new List<MonoBehaviour>();
-            foreach (GameObject r in Roots())
-                foreach (Transform t in r.transform.SelfAndDescendants(false))
-                    foreach (Component c in t.gameObject.components)
-                        if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) list.Add((MonoBehaviour)c);
+            foreach (GameObject go in ActiveObjects())
+                foreach (Component c in go.components)
+                    if (c is MonoBehaviour && ((MonoBehaviour)c).enabled) list.Add((MonoBehaviour)c);
             return list;
         }
 
@@ -376,7 +388,6 @@ namespace UnityEngine
             frameCount++;
             Time.Advance(Host.FrameStep);
             Input.BeginFrame();
-            Physics.Step();
             for (int pass = 0; pass < 10; pass++)
             {
                 var starting = Running().Where(m => !m.started).ToList();
@@ -388,6 +399,8 @@ namespace UnityEngine
                     Call(mb, "Start");
                 }
             }
+            // As in Unity, new scripts start before the physics step that may send them triggers.
+            Physics.Step();
             List<MonoBehaviour> running = Running();
             foreach (MonoBehaviour mb in running)
                 if (mb.started && Runs(mb)) Call(mb, "Update");

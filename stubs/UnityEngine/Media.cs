@@ -30,7 +30,7 @@ namespace UnityEngine
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 
-        static IEnumerable<Camera> Live() { return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled); }
+        static IEnumerable<Camera> Live() { return Engine.ActiveObjects().SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled); }
 
         [NonSerialized] static Camera cachedMain;
 
@@ -342,7 +342,7 @@ namespace UnityEngine
         /// <summary>Advances every playing clip by the scaled frame time and sends the events it passes.</summary>
         internal static void StepAll()
         {
-            foreach (GameObject go in Engine.AllObjects().ToList())
+            foreach (GameObject go in Engine.ActiveObjects())
             {
                 if (!go.activeInHierarchy) continue;
                 foreach (Animation a in go.components.OfType<Animation>().ToList())

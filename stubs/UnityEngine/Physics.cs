@@ -135,10 +135,9 @@ namespace UnityEngine
         static List<Collider> Live()
         {
             var list = new List<Collider>();
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is Collider && ((Collider)c).enabled) list.Add((Collider)c);
+            foreach (GameObject go in Engine.ActiveObjects())
+                foreach (Component c in go.components)
+                    if (c is Collider && ((Collider)c).enabled) list.Add((Collider)c);
             return list;
         }
 
@@ -182,13 +181,17 @@ namespace UnityEngine
         {
             List<Collider> all = Live();
             Shape[] shapes = all.Select(ShapeOf).ToArray();
+            // As in Unity, a pair sends trigger messages only when one side has a Rigidbody, and
+            // colliders of one Rigidbody never touch each other.
+            Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
+            int[] withBody = Enumerable.Range(0, all.Count).Where(k => bodies[k] != null).ToArray();
             var now = new HashSet<Tuple<Collider, Collider>>();
             for (int i = 0; i < all.Count; i++)
             {
                 if (!all[i].isTrigger) continue;
-                for (int j = 0; j < all.Count; j++)
+                foreach (int j in bodies[i] == null ? withBody : Enumerable.Range(0, all.Count))
                 {
-                    if (i == j || all[j].isTrigger && all[j].id < all[i].id) continue;
+                    if (i == j || all[j].isTrigger && all[j].id < all[i].id || bodies[i] != null && bodies[i] == bodies[j]) continue;
                     if (Overlap(shapes[i], shapes[j])) now.Add(Tuple.Create(all[i], all[j]));
                 }
             }
