@@ -46,7 +46,10 @@ public class SoundController: BaseObject {
 	// Use this for initialization
 	void Awake () 
 	{
-		// A later instance replaces runtime and clears the static pools in Init.
+		// A later instance (each level makes one) replaces runtime and clears the static pools in
+		// Init; the earlier one goes, with the music it plays.
+		if (runtime != null && runtime != this)
+			Destroy(runtime.gameObject);
 		runtime = this;
 		DontDestroyOnLoad(gameObject);
 		Init ();

@@ -38,10 +38,9 @@ public class MenuTests
             play.Run("click Resume", "wait 0.1");
             Assert.Null(Play.Find("WindowOptions"));
             play.Restart();
-            play.Run("click Play", "wait 2", "click BtnOptions", "click Resume", "wait 0.1");
             Assert.Equal(0.5f, Source("button_0").volume, 2);
             Assert.Equal(0f, Source("Menu_Music_0").volume);
-            play.Run("click BtnOptions");
+            play.Run("click Play", "wait 2", "click BtnOptions");
             Assert.Equal(0.5f, Play.Get<UISlider>("SoundSlider").sliderValue, 2);
             Assert.Equal("", Play.Errors);
         }
@@ -105,16 +104,20 @@ public class MenuTests
     }
 
     [Fact]
-    public void MenuMusicLoopsOnTheMapAndButtonsPlayTheirSound()
+    public void MusicFollowsTheSceneAndButtonsPlayTheirSound()
     {
-        using (var play = OnMap())
+        using (var play = OnMap("TutorLevel1=1"))
         {
             Assert.True(Source("Menu_Music_0").isPlaying && Source("Menu_Music_0").loop);
             play.Run("click BtnOptions");
             Assert.True(Source("button_0").isPlaying);
             Assert.False(Source("button_0").loop);
-            play.Run("wait 1");
-            Assert.False(Source("button_0").isPlaying);
+            play.Run("click Resume", "click LevelButton_01", "click Start", "wait 1");
+            Assert.True(Source("Game_Music_0").isPlaying);
+            Assert.False(Source("Menu_Music_0").isPlaying);
+            play.Run("click btnPause", "click btnExit", "wait 2");
+            Assert.True(Source("Menu_Music_0").isPlaying);
+            Assert.False(Source("Game_Music_0").isPlaying);
         }
     }
 
@@ -175,18 +178,28 @@ public class MenuTests
     }
 
     [Fact]
-    public void AchievementsCountInPrefsAndTheWindowOpensAndCloses()
+    public void BuildingTheTenthTrapCompletesSet10Traps()
+    {
+        using (var play = OnMap("TutorLevel1=1", "set10traps_count=8"))
+        {
+            play.Run("click LevelButton_01", "click Start", "wait 1", "tap Cell_7_14", "click btnTrap", "click btnApprove");
+            Assert.Equal(9, PlayerPrefs.GetInt("set10traps_count"));
+            Assert.False(PlayerPrefsX.GetBool("set10traps"));
+            play.Run("tap Cell_5_7", "click btnTrap", "click btnApprove");
+            Assert.True(PlayerPrefsX.GetBool("set10traps"));
+        }
+    }
+
+    [Fact]
+    public void AnAchievementIsDoneAfterItsCountAndStaysDoneAfterARestart()
     {
         using (var play = OnMap("Level_1_mode_Normal=1"))
         {
-            for (int i = 0; i < 9; i++) AchivementService.instance.Activate(AchiveType.set10traps);
             AchivementService.instance.Activate(AchiveType.killBoss);
-            Assert.Equal(9, PlayerPrefs.GetInt("set10traps_count"));
-            Assert.False(PlayerPrefsX.GetBool("set10traps"));
             Assert.True(PlayerPrefsX.GetBool("killBoss"));
             play.Restart();
-            AchivementService.instance.Activate(AchiveType.set10traps);
-            Assert.True(PlayerPrefsX.GetBool("set10traps"));
+            AchivementService.instance.Activate(AchiveType.killBoss);
+            Assert.Equal(1, PlayerPrefs.GetInt("killBoss_count"));
             play.Run("click Play", "wait 2", "click BtnAchieve");
             Assert.NotNull(Play.Find("Achievements"));
             play.Run("click Exit");
