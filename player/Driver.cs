@@ -137,6 +137,8 @@ public class Driver
             if (s != null && s.spriteName.Length > 0 && s.alpha > 0) parts.Add("sprite " + s.spriteName);
             UILabel l = t.GetComponent<UILabel>();
             if (l != null && l.text.Length > 0) parts.Add("label \"" + l.text.Replace("\n", " / ") + "\"");
+            TextMesh tm = t.GetComponent<TextMesh>();
+            if (tm != null && tm.text.Length > 0) parts.Add("text \"" + tm.text + "\"");
             UISlider sl = t.GetComponent<UISlider>();
             if (sl != null) parts.Add("slider " + sl.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
             UICheckbox c = t.GetComponent<UICheckbox>();

@@ -102,7 +102,7 @@ public class BtnIngamePotion : MonoBehaviour {
     void OnPress(bool pressed)
     {
         // Presses are blocked at this tutorial step.
-        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Spawns)
+        if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Level1)
         {
 			if (GameWindow.runtime.tutorialStep == 11)
 			{
@@ -180,7 +180,7 @@ public class BtnIngamePotion : MonoBehaviour {
             useDamage(hero);
             RuntimeGDK.IsPotionsFired = true;
 
-			if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Spawns)
+			if (RuntimeGDK.runtime.tutorialType == TutorialTypes.Level1)
 			{
 				// Using a damage potion moves the tutorial on from this step.
 				if (GameWindow.runtime.tutorialStep == 12)

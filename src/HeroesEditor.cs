@@ -143,10 +143,10 @@ public class HeroesEditor : BaseWindow {
 		// int.Parse and float.Parse throw on bad text, and the fields assigned before that keep
 		// their new values.
 		curHeroStats.health = int.Parse(health.text);
-		curHeroStats.armor = int.Parse(armor.text);
-		curHeroStats.baseDamage = int.Parse(damage.text);
+		curHeroStats.armor = float.Parse(armor.text);
+		curHeroStats.baseDamage = float.Parse(damage.text);
 		curHeroStats.attackDelay = float.Parse(attackDelay.text);
-		curHeroStats.movingSpeed = int.Parse(speed.text);
+		curHeroStats.movingSpeed = float.Parse(speed.text);
         curHeroStats.isCanFly = isCanFly.isChecked;
 
 		// The aura is written to the loaded prefab after saveParams, not into curHeroStats.

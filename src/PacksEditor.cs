@@ -144,6 +144,8 @@ public class PacksEditor : BaseWindow {
     }
 
     private void btnAddClick(BaseButton btn) {
+        if (packs == null)
+            return;
         Pack pack = new Pack();
         pack.delayPack = 1.0f;
         pack.enemyType = Enemies.GoblinSword;
@@ -160,6 +162,8 @@ public class PacksEditor : BaseWindow {
     }
 
     private void btnSaveClick(BaseButton btn) {
+        if (packs == null)
+            return;
         StaticLevelInfo levelInfo = Common.getLoadedLevelInfo();
         // The wave keeps this same list instance, which FillPointGrid later clears and refills.
         levelInfo.waves[WaveEditor.runtime.curWaveNumber].pointNumbers = this.pointNumbers;

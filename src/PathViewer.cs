@@ -119,9 +119,9 @@ public class PathViewer
 				lastCell.PathView.transform.localScale = new Vector3(0.4f, 0.5f, 0.5f);
 
 		}
-		// The last marked cell becomes the route's end pointer, at full scale with its own
-		// material and animation.
-		if (lastCell != null) {
+		// When shown, the last marked cell becomes the route's end pointer, at full scale with its
+		// own material and animation.
+		if (lastCell != null && isActive) {
 			lastCell.PathView.GetComponent<Renderer>().material = lastCell.lastPathCellMaterial;
 			lastCell.PathView.transform.localScale = Vector3.one;
 			lastCell.ActivatePathView(true);

@@ -12,7 +12,5 @@ public enum TutorialTypes	{
 	Level14,
 	Shop,
 	None,
-	OldTutor,
-	Spawns,
-	Withcomics
+	OldTutor
 }

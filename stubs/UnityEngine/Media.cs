@@ -344,7 +344,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in Engine.ActiveObjects())
             {
-                if (!go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy || !go.components.Exists(c => c is Animation)) continue;
                 foreach (Animation a in go.components.OfType<Animation>().ToList())
                     if (a.enabled && !a.destroyed) a.Step(Time.deltaTime);
             }

@@ -41,15 +41,12 @@ namespace UnityEngine
 
         internal static void Box(Transform t, Vector3 center, Vector3 size, out Vector3 min, out Vector3 max)
         {
-            Vector3 c = t.TransformPoint(center);
-            Vector3 s = Vector3.Scale(size, t.lossyScale) / 2;
             Quaternion r = t.rotation;
-            Vector3 ext = Vector3.zero;
-            foreach (Vector3 axis in new[] { Vector3.right * s.x, Vector3.up * s.y, Vector3.forward * s.z })
-            {
-                Vector3 w = r * axis;
-                ext += new Vector3(Math.Abs(w.x), Math.Abs(w.y), Math.Abs(w.z));
-            }
+            Vector3 ls = t.lossyScale;
+            Vector3 c = t.position + r * Vector3.Scale(ls, center);
+            Vector3 s = Vector3.Scale(size, ls) / 2;
+            Vector3 x = r * new Vector3(s.x, 0, 0), y = r * new Vector3(0, s.y, 0), z = r * new Vector3(0, 0, s.z);
+            Vector3 ext = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
             min = c - ext;
             max = c + ext;
         }

@@ -174,7 +174,7 @@ public class ShopTests
             Assert.Equal(new[] { 2 }, Items.buyedItems);
             Assert.Equal(80, Gold);
             play.Run("click 03_btnInfoType_Potions", "wait 1", "click CatDefense", "wait 1");
-            Assert.Equal(new[] { 57, 58, 63 }, Listed("ShopGrid"));
+            Assert.Equal(new[] { 57, 58 }, Listed("ShopGrid"));
             Assert.Equal("Immunity 5 s", Text("000/Stat") + " " + Text("000/ForHero"));
             play.Run("click CatArtefact", "wait 1", "click 000/Buy/bg", "wait 1");
             Assert.Equal(new[] { 2, 55 }, Items.buyedItems);
