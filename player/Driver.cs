@@ -69,13 +69,20 @@ public class Driver
         Host.Frame();
     }
 
+    /// <summary>A touch at the first object, moved onto the second and released; a unit (it walks by itself) is followed.</summary>
     public void Drag(string from, string to)
     {
-        Vector2 a = ScreenPoint(Need(from)), b = ScreenPoint(Need(to));
+        GameObject target = Need(to);
+        Vector2 a = ScreenPoint(Need(from)), b = ScreenPoint(target);
+        bool follow = target.GetComponent<MovingObject>() != null;
         Input.QueueTouch(0, TouchPhase.Began, a);
-        for (int i = 1; i <= 5; i++) Input.QueueTouch(0, TouchPhase.Moved, Vector2.Lerp(a, b, i / 5f));
-        Input.QueueTouch(0, TouchPhase.Ended, b);
-        for (int i = 0; i < 7; i++) Host.Frame();
+        Host.Frame();
+        for (int i = 1; i <= 6; i++)
+        {
+            if (follow) b = ScreenPoint(target);
+            Input.QueueTouch(0, i < 6 ? TouchPhase.Moved : TouchPhase.Ended, i < 6 ? Vector2.Lerp(a, b, i / 5f) : b);
+            Host.Frame();
+        }
     }
 
     public void Back()
@@ -126,7 +133,7 @@ public class Driver
         return sb.ToString();
     }
 
-    /// <summary>One object and its active children: sprites, labels, sliders, checkboxes, tweens and the sounds playing.</summary>
+    /// <summary>One object and its active children: sprites, labels, a unit's cell, a marked cell, health and reload bars, sliders, checkboxes, tweens, particles and the sounds playing.</summary>
     public string Show(string name)
     {
         var sb = new StringBuilder();
@@ -143,8 +150,16 @@ public class Driver
             if (sl != null) parts.Add("slider " + sl.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
             UICheckbox c = t.GetComponent<UICheckbox>();
             if (c != null) parts.Add(c.isChecked ? "checked" : "unchecked");
+            MovingObject mo = t.GetComponent<MovingObject>();
+            if (mo != null && mo.CurrentCell != null) parts.Add("on " + mo.CurrentCell.name);
+            Cell cell = t.GetComponent<Cell>();
+            if (cell != null && cell.renderer.enabled) parts.Add("marked " + cell.renderer.sharedMaterial.name);
+            HealthBar hb = t.GetComponent<HealthBar>();
+            if (hb != null && hb.renderer.enabled) parts.Add("bar " + (hb.targetOffset.x + 0.5f).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
             UITweener tw = t.GetComponent<UITweener>();
             if (tw != null) parts.Add("tween " + (tw.enabled ? "on" : "off") + " at " + t.localPosition);
+            ParticleSystem ps = t.GetComponent<ParticleSystem>();
+            if (ps != null && ps.isPlaying) parts.Add("particles");
             AudioSource a = t.GetComponent<AudioSource>();
             if (a != null && a.isPlaying) parts.Add("playing" + (a.loop ? " loop" : "") + " volume " + a.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
             if (parts.Count > 0) sb.AppendLine("  " + t.name + ": " + string.Join(", ", parts));

@@ -423,6 +423,12 @@ public class BaseTrap : BaseObject
 
         var turret = other.transform.parent.GetComponent<MovingTurret>();
 
+        // As on entering, a collider on the unit's own object is looked up there.
+        if (turret == null)
+        {
+            turret = other.transform.GetComponent<MovingTurret>();
+        }
+
         if (turret != null && turret.isEnemy)
         {
             turret.deathEvent -= RemoveTurret;

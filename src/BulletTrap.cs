@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public class BulletTrap : BaseTrap {
@@ -12,9 +13,14 @@ public class BulletTrap : BaseTrap {
 
 
     /// <summary>
-    /// Each attack spawns one bullet, and the field keeps only the latest.
+    /// Each attack spawns one bullet at the trap, aimed at the first enemy in range with the trap's
+    /// damage; the field keeps only the latest.
     /// </summary>
     void CreateBullet() {
         bullet = Instantiate(bulletPrefab) as Transform;
+        bullet.position = transform.position;
+        BaseBullet baseBullet = bullet.GetComponent<BaseBullet>();
+        baseBullet.Target = turretsInRange.FirstOrDefault(a => a != null && a.isEnemy);
+        baseBullet.Damage = damage;
     }
 }

@@ -65,8 +65,8 @@ public class ConstantManager : MonoBehaviour
         // The file must have an "items" root whose children carry id and value attributes; a
         // duplicate id makes ToDictionary throw and no values are applied.
         XmlSerializer serializer = new XmlSerializer(typeof(constItem[]), new XmlRootAttribute() { ElementName = "items" });
-        // Relative path resolves against the process working directory, and a missing file throws
-        // before the broadcast below.
+        // Relative path resolves against the process working directory; Start loads only when the
+        // file is there.
         StreamReader sr = new StreamReader("TestConst.xml");
         Dictionary<string, int> dictionary = ((constItem[])serializer.Deserialize(sr)).ToDictionary(i => i.id, i => i.value);
         foreach (KeyValuePair<string, int> item in dictionary)
@@ -86,7 +86,8 @@ public class ConstantManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Load();
+        if (File.Exists("TestConst.xml"))
+            Load();
     }
 
     // Update is called once per frame

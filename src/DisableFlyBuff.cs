@@ -15,6 +15,7 @@ public class DisableFlyBuff : BaseBuff {
     }
 
     protected override void EndBuff() {
+        target.moveObject.isCanFly = cached_isCanFly;
         base.EndBuff();
     }
 }

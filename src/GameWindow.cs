@@ -1029,6 +1029,8 @@ public class GameWindow : BaseWindow
 		HidePlatforms();
 		HideTrapsMenu();
 		KickTrap.HideCells();
+		// Leaving the menu leaves kick mode too, so the next Choose-kick shows the cells again.
+		wasKickActivated = false;
 		CloseGateEditorMenu();
 		CloseGateGameMenu();
 

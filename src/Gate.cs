@@ -152,6 +152,7 @@ public class Gate : BaseTrap
         // gate state.
         this.GetComponent<MovingTurret>().EventDeath(false);
         collider.enabled = true;
+        GateClosed();
     }
 
     public void CloseAnimationPlay()
@@ -209,11 +210,11 @@ public class Gate : BaseTrap
             return;
         }
 
-        // A broken gate plays "GateOpen" and a plain open plays "GateBroken".
+        // A broken gate plays "GateBroken" and a plain open plays "GateOpen".
         if(isBroken)
-            SoundConstructor.runtime.SoundPlay("GateOpen",false);
+            SoundConstructor.runtime.SoundPlay("GateBroken",false);
         else
-            SoundConstructor.runtime.SoundPlay("GateBroken", false);
+            SoundConstructor.runtime.SoundPlay("GateOpen", false);
 
         this.isClosed = false;
         FillGrid.runtime.grid.blockedNodes.Remove(curCell.node);
@@ -225,6 +226,7 @@ public class Gate : BaseTrap
         this.isBroken = isBroken;
         this.GetComponent<MovingTurret>().EventDeath(false);
         collider.enabled = false;
+        GateOpened();
     }
 
     public override void Repair()

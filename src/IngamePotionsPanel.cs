@@ -52,6 +52,8 @@ public class IngamePotionsPanel : MonoBehaviour
 		grid.SetActive (buyedViewPotions.Count != 0);
 		RBtn.SetActive (buyedViewPotions.Count > 3);
 		LineGroups = buyedViewPotions.Count % BtnIngamePotions.Length == 0 ? buyedViewPotions.Count / BtnIngamePotions.Length : buyedViewPotions.Count / BtnIngamePotions.Length + 1;
+		if (LineIndex >= LineGroups)
+			LineIndex = 0;
 		for (int j = 0; j < BtnIngamePotions.Length; j++) {
 			int itemIndex = LineIndex * BtnIngamePotions.Length + j;
 			if (itemIndex >= buyedViewPotions.Count) {

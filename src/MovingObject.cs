@@ -416,7 +416,7 @@ public class MovingObject : BaseObject
             isCentered = false;
             transform.Translate(normalizedMoveVector * speed * Time.deltaTime);
             RaycastHit hit;
-            if (Physics.Raycast(transform.position + new Vector3(0, 3, 0), Vector3.down, out hit, LayerMask.NameToLayer("Cell")))
+            if (Physics.Raycast(transform.position + new Vector3(0, 3, 0), Vector3.down, out hit, 10, 1 << LayerMask.NameToLayer("Cell")))
             {
                 if (!isCanFly)
                 {
@@ -506,7 +506,7 @@ public class MovingObject : BaseObject
             RaycastHit hit;
             // The throw ends only once the raycast finds flyCell underneath; then the path to
             // finish is re-planned.
-            if (Physics.Raycast(transform.position + new Vector3(0, 3, 0), Vector3.down, out hit, LayerMask.NameToLayer("Cell")) &&
+            if (Physics.Raycast(transform.position + new Vector3(0, 3, 0), Vector3.down, out hit, 10, 1 << LayerMask.NameToLayer("Cell")) &&
                 hit.collider.GetComponent<Cell>() == flyCell)
             {
                 CurrentCell = flyCell;

@@ -155,12 +155,6 @@ public class MovingTurret : BaseObject
             GetComponentInChildren<BaseAttack>().delay = GetComponentInChildren<BaseAttack>().initialDelay = heroStats.attackDelay;
             InitSpeed = heroStats.movingSpeed;
             LevelDataKeeper.InitItems(this);
-            if (GlobalDataKeeper.boughtUpgrades.Contains(8))
-            {//attack speed
-                // Attack speed works by dividing the delay. For example, a 25% upgrade turns a 1.0
-                // s delay into 1.0 / 1.25 = 0.8 s.
-                GetComponentInChildren<BaseAttack>().delay /= 1 + RuntimeGDK.runtime.GetUpgradeValue(TrapsUpgrades.PlusHeroASPercent) / 100f;
-            }
             if (GlobalDataKeeper.boughtUpgrades.Contains(7))
             {//damage
                 BaseAttack ba = GetComponentInChildren<BaseAttack>();

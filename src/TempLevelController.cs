@@ -177,6 +177,7 @@ public class TempLevelController : BaseObject
 		{
 			GlobalDataKeeper.Init();
 		}
+		LevelDataKeeper.LDKInit();
 
 		if (locationModel == null)
 		{
@@ -585,10 +586,11 @@ public class TempLevelController : BaseObject
 		}
 
 
-		cell.platformType = TrapType.None;
+		// platformType stays, so a destroyed barricade gives its cell's platform back (BaseWall).
 		cell.trapType = TrapType.Barricade;
 		GameObject go = Instantiate(instance) as GameObject;
 		go.transform.position = cell.transform.position;
+		go.GetComponent<BaseTrap>().curCell = cell;
 		// A barricade makes its node unwalkable and blocked, so mobs must route around it.
 		cell.node.IsWalkable = false;
 		cell.node.IsBlocked = true;

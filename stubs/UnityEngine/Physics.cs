@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "GUI", "Hero", "Cell", "Enemy", "Trap", "Wall", "IngameCameraStuff" };
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "GUI", "Hero", "Cell", "Enemy", "Trap", "Wall", "IngameCameraStuff", "HeroAttack", "EnemyAttack" };
 
         public int value;
 
@@ -127,6 +127,17 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
 
+        // The project's layer collision matrix: a hero's attack never touches heroes, an enemy's
+        // attack never touches enemies.
+        static readonly int[] ignoredLayers = { 15, 9, 16, 11 };
+
+        static bool Ignored(int a, int b)
+        {
+            for (int k = 0; k < ignoredLayers.Length; k += 2)
+                if (ignoredLayers[k] == a && ignoredLayers[k + 1] == b || ignoredLayers[k] == b && ignoredLayers[k + 1] == a) return true;
+            return false;
+        }
+
         internal static void Reset() { touching.Clear(); }
 
         static List<Collider> Live()
@@ -188,7 +199,7 @@ namespace UnityEngine
                 if (!all[i].isTrigger) continue;
                 foreach (int j in bodies[i] == null ? withBody : Enumerable.Range(0, all.Count))
                 {
-                    if (i == j || all[j].isTrigger && all[j].id < all[i].id || bodies[i] != null && bodies[i] == bodies[j]) continue;
+                    if (i == j || all[j].isTrigger && all[j].id < all[i].id || bodies[i] != null && bodies[i] == bodies[j] || Ignored(all[i].gameObject.layer, all[j].gameObject.layer)) continue;
                     if (Overlap(shapes[i], shapes[j])) now.Add(Tuple.Create(all[i], all[j]));
                 }
             }

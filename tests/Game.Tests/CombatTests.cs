@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+    /// <summary>Level 3 with four heroes in a yard joined to the road (x 11) by an open gate at 12,9.</summary>
+    static Play Enter(Action beforeLevel = null, params string[] saved)
+    {
+        var play = Play.Returning(new[] { "TutorLevel3=1", "levelToPlay=3", "default_items_was_added=1", "hero_slot_state_1=2", "hero_slot_hero_1=4",
+            "hero_slot_state_2=2", "hero_slot_hero_2=2", "hero_slot_state_3=2", "hero_slot_hero_3=16" }.Concat(saved).ToArray());
+        if (beforeLevel != null) beforeLevel();
+        play.Run("click Play", "wait 2", "click LevelButton_03", "click Normal", "click Start", "wait 1");
+        return play;
+    }
+
+    static void Until(Play play, Func<bool> done, float seconds = 60)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) play.Run("wait 0.1");
+        Assert.True(done());
+    }
+
+    static MovingTurret Unit(string name) { return Play.Find(name).GetComponent<MovingTurret>(); }
+    static BaseAttack Attack(string name) { return Unit(name).GetComponentInChildren<BaseAttack>(); }
+    static string At(MovingTurret u) { return u.moveObject.CurrentCell.node.x + "," + u.moveObject.CurrentCell.node.y; }
+    static List<MovingTurret> Mobs { get { return TempLevelController.runtime.mobs.Where(m => m != null).ToList(); } }
+    static int Money { get { return TempLevelController.runtime.Money; } }
+    static double[] R(params float[] v) { return v.Select(f => Math.Round(f, 3)).ToArray(); }
+    static void NoErrors() { Assert.Equal("", Play.Errors); }
+
+    [Fact]
+    public void HeroesEnterWithStatsUpgradesAndItemsWhoseBonusesDoNotPileUp()
+    {
+        using (var play = Enter(() =>
+        {
+            GlobalDataKeeper.boughtUpgrades.AddRange(new[] { 5, 6, 7, 8 });
+            GlobalDataKeeper.boughtUpgradesSteps.AddRange(new[] { 1, 1, 1, 1 });
+            ItemsKeeper.runtime.equippedItems[HeroName.Archer] = new List<int> { 1, 3 };
+            ItemsKeeper.runtime.ApplyItems();
+        }))
+        {
+            MovingTurret archer = Unit("Archer"), knight = Unit("Knight");
+            Assert.Equal(new[] { "13,10", "13,8", "13,9", "14,9" }, new[] { "Archer", "Knight", "Barbarian", "Mage" }.Select(n => At(Unit(n))).OrderBy(s => s));
+            Assert.Equal(R(71.5f, 38.5f, 77, 0.675f, 5), R(archer.maxHealth, Attack("Archer").damage, archer.Speed, Attack("Archer").delay, archer.regenPerSec));
+            Assert.Equal(R(88, 22, 0.36f), R(knight.health, Attack("Knight").damage, Attack("Knight").delay));
+            Assert.Equal(3, LevelDataKeeper.bonusGoldPer_5_Kill);
+            play.Run("click btnPause", "click btnRestart", "wait 2");
+            Assert.Equal(3, LevelDataKeeper.bonusGoldPer_5_Kill);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void ATappedHeroWalksAroundBlockedCellsThroughTheGateOrNextToABlockedCell()
+    {
+        using (var play = Enter())
+        {
+            MovingTurret knight = Unit("Knight");
+            var walked = new List<string>();
+            knight.moveObject.event_changeCell += t => walked.Add(At(t));
+            play.Run("tap Knight", "tap Cell_12_6");
+            Until(play, () => At(knight) == "11,5" && !knight.moveObject.isMoving, 10);
+            Assert.Contains("12,9", walked);
+            play.Run("tap Knight", "tap Cell_11_4");
+            Until(play, () => !knight.moveObject.isMoving, 10);
+            Assert.Equal("11,3", At(knight));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AHeroDraggedOntoAnEnemyOutOfRangeChasesItAndShootsIt()
+    {
+        using (var play = Enter())
+        {
+            MovingTurret archer = Unit("Archer");
+            string home = At(archer);
+            play.Run("click btnStartWave");
+            Until(play, () => Mobs.Count > 0, 5);
+            MovingTurret thief = Mobs[0];
+            Assert.DoesNotContain(thief, archer.attackController.turrets);
+            play.Run("drag Archer GoblinThief");
+            Assert.Equal(thief, archer.attackController.turretSetByPlayer);
+            play.Run("wait 1");
+            Assert.NotEqual(home, At(archer));
+            Until(play, () => archer.attackController.currentTarget == thief, 10);
+            Until(play, () => thief == null, 10);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void HeroesShootByThemselvesAndKillsPayThePricePlusTheBonusOnTheFifth()
+    {
+        using (var play = Enter(() => { ItemsKeeper.runtime.equippedItems[HeroName.Archer] = new List<int> { 3 }; ItemsKeeper.runtime.ApplyItems(); }))
+        {
+            var paid = new List<int>();
+            var expected = new List<int>();
+            var seen = new HashSet<MovingTurret>();
+            int money = Money;
+            play.Run("click btnStartWave");
+            Until(play, () =>
+            {
+                foreach (MovingTurret m in Mobs.Where(seen.Add))
+                    m.deathEvent += (t, suicide) => { if (t.health > 0) return; paid.Add(t.price); expected.Add(((GameObject)Resources.Load("Prefabs/Enemies/" + t.name)).GetComponent<MovingTurret>().price + (paid.Count == 5 ? 3 : 0)); };
+                return paid.Count == 5;
+            });
+            Assert.Equal(expected, paid);
+            Assert.Equal(money + paid.Sum(), Money);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void BombersExplodeTanksDropLancersAndAurasHeal()
+    {
+        using (var play = Enter())
+        {
+            var heroes = new[] { "Archer", "Knight", "Mage" }.Select(Unit).ToArray();
+            var lancers = new HashSet<MovingTurret>();
+            var last = new Dictionary<MovingTurret, float>();
+            bool exploded = false, healed = false;
+            float[] before = null, after = null;
+            play.Run("click btnStartWave", "wait 3", "click btnStartWave", "wait 3", "click btnStartWave");
+            Until(play, () =>
+            {
+                MovingTurret bomb = Mobs.FirstOrDefault(m => m.name == "GoblinBomb");
+                if (bomb != null && before == null)
+                    bomb.deathEvent += (t, suicide) => { exploded = suicide; before = heroes.Select(h => h.health).ToArray(); };
+                if (exploded && after == null && UnityEngine.Object.FindObjectsOfType(typeof(Explosion)).Length == 0)
+                    after = heroes.Select(h => h.health).ToArray();
+                healed |= Mobs.Any(m => last.ContainsKey(m) && m.health > last[m]);
+                foreach (MovingTurret m in Mobs) last[m] = m.health;
+                lancers.UnionWith(Mobs.Where(m => m.name == "GoblinLancer"));
+                return after != null && lancers.Count == 3 && !Mobs.Any(m => m.name == "Tank");
+            });
+            Assert.Equal(before.Select(h => h - 40 / 2), after);
+            Assert.True(healed);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void EnemiesTargetTheKnightThenTheNearestHeroThenTheExitOrAClosedGate()
+    {
+        using (var play = Enter())
+        {
+            MovingTurret archer = Unit("Archer"), knight = Unit("Knight");
+            play.Run("tap Archer", "tap Cell_5_3");
+            Until(play, () => At(archer) == "4,2" && !archer.moveObject.isMoving, 10);
+            SpawnController.runtime.AddMob("Wolf", 0);
+            play.Run("wait 0.1");
+            MovingTurret wolf = Mobs.Single();
+            wolf.isInvulnerable = true;
+            Assert.Equal(knight, wolf.target);
+            Until(play, () => wolf.attackController.currentTarget == knight, 20);
+            knight.Damage(1000);
+            Assert.Equal(new[] { "Archer", "Barbarian", "Mage" }.Select(Unit).OrderBy(h => (h.transform.position - wolf.transform.position).sqrMagnitude).First(), wolf.target);
+            play.Run("tap Cell_13_10", "click btnRepairGate", "click btnApprove");
+            SpawnController.runtime.AddMob("Ork", 0);
+            play.Run("wait 0.1");
+            Assert.Equal(TempLevelController.runtime.gates.Single().GetComponent<MovingTurret>(), Mobs.Last().target);
+            foreach (string hero in new[] { "Archer", "Barbarian", "Mage" }) Unit(hero).Damage(1000);
+            SpawnController.runtime.AddMob("Wolf", 0);
+            play.Run("wait 0.1");
+            Assert.Null(Mobs.Last().target);
+            Assert.Equal("11,17", Mobs.Last().moveObject.finish.node.x + "," + Mobs.Last().moveObject.finish.node.y);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void DamageFollowsCritStunSlowSplashBonusShieldReflectionAndHealing()
+    {
+        using (var play = Enter())
+        {
+            SpawnController.runtime.AddMob("BearWhite", 0);
+            play.Run("wait 0.1");
+            MovingTurret bear = Mobs.Single(), archer = Unit("Archer");
+            BaseAttack axe = Attack("Barbarian"), sword = Attack("Knight"), wand = Attack("Mage");
+            axe.critChance = sword.stunPercent = 1;
+            axe.StartAttack(bear);
+            axe.Shot();
+            Assert.Equal(300 - 2 * 20, bear.health);
+            sword.StartAttack(bear);
+            sword.Shot();
+            play.Run("wait 0.03");
+            Assert.True(bear.moveObject.Block);
+            play.Run("wait 1.1");
+            Assert.False(bear.moveObject.Block);
+            wand.StartAttack(bear);
+            wand.Shot();
+            Until(play, () => bear.health == 240 - 10, 3);
+            play.Run("wait 0.03");
+            Assert.Equal(R(40 * 0.7f), R(bear.Speed));
+            play.Run("wait 2.1");
+            Assert.Equal(40f, bear.Speed);
+            BaseAttack.ApplySplash(Unit("Barbarian"), 40, wand);
+            play.Run("wait 0.1");
+            var hit = new[] { "Archer", "Knight", "Mage" }.Select(Unit).Where(h => !h.isFullHP).ToList();
+            Assert.NotEmpty(hit);
+            Assert.All(hit, h => Assert.Equal(h.maxHealth - 40 * 0.5f / 2, h.health));
+            Assert.True(Unit("Barbarian").isFullHP);
+            Assert.Equal(15f, BaseAttack.ApplyBonusDamage(bear, new Dictionary<string, float> { { "BearWhite", 0.5f } }, 10));
+            float archerHealth = archer.health;
+            bear.reflectionValue = 0.5f;
+            bear.isInvulnerable = true;
+            bear.Damage(10, archer);
+            Assert.Equal(new[] { 230, archerHealth - 5 }, new[] { bear.health, archer.health });
+            bear.isInvulnerable = false;
+            bear.Damage(-1000);
+            Assert.Equal(300f, bear.health);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void ADeadHeroStaysDeadForAnHourMissesBattlesAndIsRevivedForGold()
+    {
+        using (var play = Enter(null, "hero_slot_hero_1=0", "hero_slot_hero_2=0", "hero_slot_hero_3=0", "goldCount=500", "WindowInventoryTutor=1", "Level_1_mode_Normal=1"))
+        {
+            MovingTurret archer = Unit("Archer");
+            play.Run("click btnStartWave", "wait 3", "click btnStartWave", "wait 3", "click btnStartWave");
+            Until(play, () => archer.isDead);
+            Assert.Equal(0, TempLevelController.runtime.heroCount);
+            play.Restart();
+            Assert.True(RuntimeGDK.runtime.isHeroDead("Archer"));
+            play.Run("click Play", "wait 2", "click LevelButton_03", "click Normal", "click Start", "wait 1");
+            Assert.Null(Play.Find("Archer"));
+            play.Run("click btnPause", "click btnExit", "wait 3");
+            Assert.NotNull(Play.Find("Hero1/dead"));
+            play.Run("click Reanimate/Price", "wait 1");
+            Assert.Equal(new object[] { false, 500 - 100 }, new object[] { RuntimeGDK.runtime.isHeroDead("Archer"), GlobalDataKeeper.goldCount });
+            HeroState state = RuntimeGDK.runtime.GetHeroState(HeroName.Archer);
+            foreach (int minutes in new[] { 59, 61 })
+            {
+                state.isDead = true;
+                state.DeadTime = DateTime.Now.AddMinutes(-minutes);
+                Assert.Equal(minutes < 60, state.isDead);
+            }
+            NoErrors();
+        }
+    }
+
+    static string[] Bar() { return new[] { "Potion1", "Potion2", "Potion3" }.Select(Play.Find).Where(p => p != null).Select(p => p.GetComponent<UISprite>().spriteName + "x" + p.GetComponentInChildren<UILabel>().text).ToArray(); }
+
+    [Fact]
+    public void PotionsArePagedByKindBuffAHeroUntilTheyWearOffAndAreSoldInBattle()
+    {
+        using (var play = Enter(() => ItemsKeeper.runtime.buyedItems.AddRange(new[] { 54, 53, 58, 58, 56 }), "goldCount=100"))
+        {
+            BaseAttack bow = Attack("Archer");
+            string[] page1 = { "Item_54x1", "Item_53x1", "Item_58x2" };
+            Assert.Equal(page1, Bar());
+            play.Run("click PotionsRight");
+            Assert.Equal(new[] { "Item_56x1" }, Bar());
+            play.Run("drag Potion1 Archer", "wait 0.1");
+            Assert.Equal(page1, Bar());
+            play.Run("drag Potion1 Archer", "wait 0.1");
+            Assert.Equal(R(30 + 10, 0.75f * (1 - 0.7f)), R(bow.damage, bow.delay));
+            Assert.Equal(new[] { 53, 58, 58 }, ItemsKeeper.runtime.buyedItems);
+            Assert.NotNull(Play.Find("Archer/DamageIncreaseBuff(Clone)"));
+            play.Run("wait 10");
+            Assert.Equal(R(30, 0.75f), R(bow.damage, bow.delay));
+            Assert.Null(Unit("Archer").GetComponent<BaseBuff>());
+            Assert.Null(Play.Find("Archer/DamageIncreaseBuff(Clone)"));
+            play.Run("click PotionsLeft", "wait 0.5", "click CatAttack", "wait 0.5");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(new[] { 56, 63 }, Play.Find("Grid").GetComponentsInChildren<Inventory_ShopItem>().Select(i => i.itemInfo.id));
+            play.Run("click 000/Buy", "wait 0.5", "click Exit");
+            Assert.Equal(new object[] { 100 - 40, 1f, "Item_56x1" }, new object[] { GlobalDataKeeper.goldCount, Time.timeScale, Bar().Last() });
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void TheResourceShopTradesStarsForLivesOrGoldElseOpensTheStarShop()
+    {
+        using (var play = Enter(null, "goldCount=120"))
+        {
+            int money = Money;
+            play.Run("click AddLives", "click 1", "click 3");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(new[] { "21", (money + 20).ToString(), "60" }, new[] { "Lives", "Money", "GameSourceShop/Stars" }.Select(n => Play.Get<UILabel>(n).text));
+            play.Run("click 2");
+            Assert.Null(Play.Find("GameSourceShop"));
+            play.Run("click 150", "wait 1");
+            Assert.Equal(60, GlobalDataKeeper.goldCount);
+            play.Run("click Exit");
+            Assert.Null(Play.Find("WindowMoneyShop"));
+            Assert.Equal(1f, Time.timeScale);
+            NoErrors();
+        }
+    }
+}
