@@ -40,6 +40,7 @@ public class BaseBuff : BaseObject
 	
 	void CreateEffect()
 	{
+		DeleteEffect();
 		effect = Instantiate (Resources.Load ("Prefabs/Buffs/" + this.GetType().ToString()), target.transform.position, new Quaternion (0, 0, 0, 0)) as GameObject;
 		effect.transform.parent = transform;
 		effect.transform.position = target.transform.position;

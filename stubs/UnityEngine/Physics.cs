@@ -127,8 +127,8 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
 
-        // The project's layer collision matrix: a hero's attack never touches heroes, an enemy's
-        // attack never touches enemies.
+        // The project's layer collision matrix, as pairs of layers that never touch: HeroAttack and
+        // Hero (a hero's attack sees no heroes), EnemyAttack and Enemy.
         static readonly int[] ignoredLayers = { 15, 9, 16, 11 };
 
         static bool Ignored(int a, int b)

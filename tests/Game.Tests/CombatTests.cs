@@ -53,37 +53,24 @@ public class CombatTests
     }
 
     [Fact]
-    public void ATappedHeroWalksAroundBlockedCellsThroughTheGateOrNextToABlockedCell()
+    public void TappedHeroesWalkAroundBlockedCellsThroughTheGateOrNextToABlockedCellAndDraggedOnesChaseEnemies()
     {
         using (var play = Enter())
         {
-            MovingTurret knight = Unit("Knight");
+            MovingTurret knight = Unit("Knight"), archer = Unit("Archer");
             var walked = new List<string>();
             knight.moveObject.event_changeCell += t => walked.Add(At(t));
             play.Run("tap Knight", "tap Cell_12_6");
             Until(play, () => At(knight) == "11,5" && !knight.moveObject.isMoving, 10);
             Assert.Contains("12,9", walked);
-            play.Run("tap Knight", "tap Cell_11_4");
-            Until(play, () => !knight.moveObject.isMoving, 10);
+            play.Run("tap Knight", "tap Cell_11_4", "click btnStartWave");
+            Until(play, () => !knight.moveObject.isMoving && Mobs.Count > 0, 10);
             Assert.Equal("11,3", At(knight));
-            NoErrors();
-        }
-    }
-
-    [Fact]
-    public void AHeroDraggedOntoAnEnemyOutOfRangeChasesItAndShootsIt()
-    {
-        using (var play = Enter())
-        {
-            MovingTurret archer = Unit("Archer");
             string home = At(archer);
-            play.Run("click btnStartWave");
-            Until(play, () => Mobs.Count > 0, 5);
             MovingTurret thief = Mobs[0];
             Assert.DoesNotContain(thief, archer.attackController.turrets);
-            play.Run("drag Archer GoblinThief");
+            play.Run("drag Archer GoblinThief", "wait 1");
             Assert.Equal(thief, archer.attackController.turretSetByPlayer);
-            play.Run("wait 1");
             Assert.NotEqual(home, At(archer));
             Until(play, () => archer.attackController.currentTarget == thief, 10);
             Until(play, () => thief == null, 10);
@@ -266,6 +253,8 @@ public class CombatTests
             Assert.Equal(R(30, 0.75f), R(bow.damage, bow.delay));
             Assert.Null(Unit("Archer").GetComponent<BaseBuff>());
             Assert.Null(Play.Find("Archer/DamageIncreaseBuff(Clone)"));
+            play.Run("drag Potion2 Archer", "wait 0.1", "drag Potion2 Archer", "wait 3.1");
+            Assert.Null(Play.Find("Archer/HealthBuff(Clone)"));
             play.Run("click PotionsLeft", "wait 0.5", "click CatAttack", "wait 0.5");
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(new[] { 56, 63 }, Play.Find("Grid").GetComponentsInChildren<Inventory_ShopItem>().Select(i => i.itemInfo.id));
