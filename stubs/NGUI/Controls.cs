@@ -28,14 +28,12 @@ public class UICamera : MonoBehaviour
     public static UICamera current;
     public static Camera currentCamera;
     public static RaycastHit lastHit;
-    public static GameObject hoveredObject;
     public static GameObject selectedObject;
     public static GameObject genericEventHandler;
 
     public LayerMask eventReceiverMask = -1;
     public float touchDragThreshold = 40;
 
-    public static Camera mainCamera { get { UICamera c = list.FirstOrDefault(x => x != null && x.enabled); return c == null ? null : c.camera; } }
 
     void Awake() { list.Add(this); }
     void OnDestroy() { list.Remove(this); }
@@ -344,7 +342,6 @@ public class UIScrollBar : MonoBehaviour
         }
     }
 
-    public float barSize { get { return mSize; } set { mSize = Mathf.Clamp01(value); } }
 }
 
 /// <summary>A text field. The start types into it: the text changes, OnInputChanged(UIInput) and then functionName(text) go to eventReceiver.</summary>

@@ -165,7 +165,6 @@ public class UICenterOnChild : MonoBehaviour
     UIDraggablePanel mDrag;
     GameObject mCenteredObject;
 
-    public GameObject centeredObject { get { return mCenteredObject; } }
 
     void OnEnable() { Recenter(); }
 

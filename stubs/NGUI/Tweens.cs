@@ -179,23 +179,3 @@ public class TweenScale : UITweener
         return comp;
     }
 }
-
-public class TweenRotation : UITweener
-{
-    public Vector3 from;
-    public Vector3 to;
-
-    protected override void OnUpdate(float factor, bool isFinished) { transform.localRotation = Quaternion.Euler(from * (1 - factor) + to * factor); }
-}
-
-public class TweenColor : UITweener
-{
-    public Color from = Color.white;
-    public Color to = Color.white;
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        UIWidget w = GetComponent<UIWidget>();
-        if (w != null) w.color = Color.Lerp(from, to, factor);
-    }
-}

@@ -28,8 +28,6 @@ public class UILabel : UIWidget
     public Effect effectStyle;
     public Color effectColor = Color.black;
     public Vector2 effectDistance = Vector2.one;
-    public int lineWidth;
-    public bool multiLine = true;
 
     public string text { get { return mText; } set { mText = value ?? ""; } }
 }
@@ -42,17 +40,12 @@ public class UISprite : UIWidget
     public string spriteName { get { return mSpriteName; } set { mSpriteName = value ?? ""; } }
 }
 
-public class UISlicedSprite : UISprite { }
-public class UITiledSprite : UISlicedSprite { }
-
 public class UIFilledSprite : UISprite
 {
     [SerializeField] float mFillAmount = 1;
 
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 }
-
-public class UITexture : UIWidget { }
 
 public class UIDrawCall
 {
@@ -64,7 +57,6 @@ public class UIPanel : MonoBehaviour
 {
     public UIDrawCall.Clipping clipping;
     [SerializeField] Vector4 mClipRange;
-    public Vector2 clipSoftness;
     public float alpha = 1;
 
     public Vector4 clipRange { get { return mClipRange; } set { mClipRange = value; } }
@@ -83,8 +75,6 @@ public class UIRoot : MonoBehaviour
 {
     public static List<UIRoot> list = new List<UIRoot>();
 
-    public int manualHeight = 768;
-
     void Awake() { list.Add(this); }
     void OnDestroy() { list.Remove(this); }
 
@@ -100,12 +90,9 @@ public class UIAnchor : MonoBehaviour
 {
     public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
 
-    public Camera uiCamera;
     public Side side = Side.Center;
     public Vector2 relativeOffset;
 }
-
-public class UIStretch : MonoBehaviour { }
 
 /// <summary>Language files are "key = value" lines in a TextAsset named after the language.</summary>
 public class Localization : MonoBehaviour

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 public static class ChartboostAndroid
 {
     public static void init(string appId, string appSignature) { }
-    public static bool hasCachedInterstitial(string location) { return false; }
     public static void showInterstitial(string location) { }
 }
 

@@ -21,7 +21,6 @@ namespace UnityEngine
         public float depth;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor;
         public Rect rect = new Rect(0, 0, 1, 1);
         [NonSerialized] float aspectValue = -1;
 
@@ -72,8 +71,6 @@ namespace UnityEngine
         public int height = 64;
     }
 
-    public class Texture2D : Texture { }
-    public class Mesh : Object { }
 
     public class Shader : Object
     {
@@ -103,19 +100,13 @@ namespace UnityEngine
             shader = source.shader;
         }
 
-        public void SetColor(string property, Color c) { color = c; }
-        public Color GetColor(string property) { return color; }
-        public bool HasProperty(string property) { return true; }
         public void SetFloat(string property, float value) { }
-        public void SetTexture(string property, Texture t) { mainTexture = t; }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material[] sharedMaterials = new Material[0];
-        public bool castShadows;
-        public bool receiveShadows;
         // Like Unity, the first read of material(s) gives this renderer its own copies.
         [NonSerialized] bool ownMaterials;
 
@@ -145,25 +136,20 @@ namespace UnityEngine
             set { sharedMaterial = value; ownMaterials = true; }
         }
 
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextAlignment { Left, Center, Right }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public class TextMesh : Component
     {
         public string text = "";
         public TextAnchor anchor;
-        public TextAlignment alignment;
         public FontStyle fontStyle;
         public Color color = Color.white;
-        public float characterSize = 1;
         public int fontSize;
     }
 
@@ -175,13 +161,11 @@ namespace UnityEngine
         [NonSerialized] float startedAt = -1;
 
         public bool isPlaying { get { return startedAt >= 0 && (loop || Time.time - startedAt < duration); } }
-        public bool isStopped { get { return !isPlaying; } }
         public void Play() { startedAt = Time.time; }
         public void Play(bool withChildren) { Play(); }
         public void Stop() { startedAt = -1; }
         public void Stop(bool withChildren) { Stop(); }
         public void Clear() { }
-        public void Emit(int count) { }
         internal override void Activated() { if (playOnAwake) Play(); }
     }
 
@@ -197,19 +181,12 @@ namespace UnityEngine
         public float length = 1;
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1;
-    }
-
     /// <summary>Plays for its clip's length in real time (sound ignores timeScale).</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
-        public float pitch = 1;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         [NonSerialized] float startedAt = -1;
 
@@ -231,7 +208,6 @@ namespace UnityEngine
 
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
     [Serializable]
     public class AnimationEvent
@@ -242,17 +218,14 @@ namespace UnityEngine
         public float floatParameter;
         public int intParameter;
         public Object objectReferenceParameter;
-        public SendMessageOptions messageOptions;
     }
 
     public class AnimationClip : Object
     {
         public float length = 1;
-        public float frameRate = 30;
         public WrapMode wrapMode;
         public AnimationEvent[] events = new AnimationEvent[0];
 
-        public void AddEvent(AnimationEvent e) { events = events.Concat(new[] { e }).OrderBy(x => x.time).ToArray(); }
     }
 
     public class AnimationState
@@ -264,12 +237,10 @@ namespace UnityEngine
         public string name { get; set; }
         public float time { get; set; }
         public float speed = 1;
-        public float weight = 1;
         public int layer;
         public bool enabled { get; set; }
         public WrapMode wrapMode;
         public float length { get { return clip.length; } }
-        public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
     }
 
     /// <summary>Legacy animation: clips with a length and events; an event is sent as a message when its time passes.</summary>
@@ -298,15 +269,7 @@ namespace UnityEngine
         public AnimationState this[string name] { get { return States.FirstOrDefault(s => s.name == name); } }
         public IEnumerator GetEnumerator() { return States.ToList().GetEnumerator(); }
         public bool isPlaying { get { return States.Any(s => s.enabled); } }
-        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
         public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
-        public int GetClipCount() { return States.Count; }
-
-        public void AddClip(AnimationClip c, string name)
-        {
-            States.RemoveAll(s => s.name == name);
-            States.Add(new AnimationState { clip = c, name = name, owner = this, wrapMode = c.wrapMode });
-        }
 
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(PlayMode mode) { return Play(); }
@@ -329,8 +292,6 @@ namespace UnityEngine
         public bool CrossFade(string name) { return Play(name); }
         public bool CrossFade(string name, float fadeLength) { return Play(name); }
         public bool CrossFade(string name, float fadeLength, PlayMode mode) { return Play(name); }
-        public void Blend(string name) { }
-        public AnimationState PlayQueued(string name) { if (!isPlaying) Play(name); return this[name]; }
         public void Stop() { foreach (AnimationState s in States) { s.enabled = false; s.time = 0; } }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
         public void Rewind() { foreach (AnimationState s in States) s.time = 0; }
@@ -422,25 +383,14 @@ namespace UnityEngine
     public static class GUI
     {
         public static GUISkin skin = new GUISkin();
-        public static Color color = Color.white;
         public static bool Button(Rect r, string text) { return false; }
         public static void Box(Rect r, string text) { }
-        public static void Label(Rect r, string text) { }
     }
 
     public static class GUILayout
     {
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
         public static void Space(float pixels) { }
         public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
-        public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void BeginArea(Rect r) { }
-        public static void EndArea() { }
     }
 }

@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None, HideInHierarchy, HideInInspector, DontSave, NotEditable, HideAndDontSave }
 
     public class Object
     {
@@ -16,11 +15,9 @@ namespace UnityEngine
         [NonSerialized] internal int id = ++nextId;
         [NonSerialized] internal bool destroyed;
         [NonSerialized] string objName = "";
-        [NonSerialized] public HideFlags hideFlags;
 
         public virtual string name { get { return objName; } set { objName = value ?? ""; } }
 
-        public int GetInstanceID() { return id; }
 
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -46,7 +43,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-        public static void DestroyObject(Object obj) { Destroy(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -134,8 +130,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) { return Engine.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(string className) { return AddComponent(Serializer.FindType(className)); }
@@ -268,7 +262,6 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awakened;
         [NonSerialized] internal bool started;
-        [NonSerialized] public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -280,19 +273,15 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.stack.Contains(routine)); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
         public bool IsInvoking() { return Engine.IsInvoking(this, null); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

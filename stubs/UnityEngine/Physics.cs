@@ -91,35 +91,14 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2;
-        public int direction = 1;
-
-        internal override void Shape(out Vector3 min, out Vector3 max, out float r)
-        {
-            r = 0;
-            Vector3 size = Vector3.one * radius * 2;
-            size[direction] = Math.Max(height, radius * 2);
-            Box(transform, center, size, out min, out max);
-        }
-    }
-
-    public class MeshCollider : BoxCollider { }
-
     public class Rigidbody : Component
     {
         public bool isKinematic;
         public bool useGravity = true;
-        public Vector3 velocity;
-        public float mass = 1;
         [NonSerialized] bool sleeping;
 
         public bool IsSleeping() { return sleeping; }
         public void WakeUp() { sleeping = false; }
-        public void Sleep() { sleeping = true; }
     }
 
     public static class Physics

@@ -61,17 +61,10 @@ namespace UnityEngine
         static HashSet<KeyCode> downNow = new HashSet<KeyCode>();
         static Dictionary<int, Vector2> held = new Dictionary<int, Vector2>();
 
-        public static bool multiTouchEnabled = true;
         public static Touch[] touches { get { return touchList.ToArray(); } }
         public static int touchCount { get { return touchList.Count; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
         public static bool GetKeyDown(KeyCode key) { return downNow.Contains(key); }
-        public static bool GetKey(KeyCode key) { return down.Contains(key) || downNow.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return touchList.Any(t => t.phase == TouchPhase.Began); }
-        public static bool GetMouseButton(int button) { return touchList.Count > 0; }
-        public static bool GetMouseButtonUp(int button) { return touchList.Any(t => t.phase == TouchPhase.Ended); }
-        public static Vector3 mousePosition { get { return touchList.Count > 0 ? (Vector3)touchList[0].position : Vector3.zero; } }
 
         /// <summary>Queues a key press for one frame.</summary>
         public static void QueueKey(KeyCode key) { pending.Enqueue(() => downNow.Add(key)); pending.Enqueue(null); }
@@ -89,7 +82,6 @@ namespace UnityEngine
             if (endFrame) pending.Enqueue(null);
         }
 
-        public static bool HasPending { get { return pending.Count > 0; } }
 
         internal static void BeginFrame()
         {
@@ -118,9 +110,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English, German, Russian, Unknown }
 
     public static class Application
     {
@@ -129,14 +119,7 @@ namespace UnityEngine
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isLoadingLevel { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
-        public static int levelCount { get { return Host.Scenes.Count; } }
-        public static int targetFrameRate = 30;
-        public static bool runInBackground;
 
         /// <summary>Every address given to OpenURL, in order; the start prints each one.</summary>
         public static List<string> OpenedURLs = new List<string>();
@@ -154,15 +137,12 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
     public static class Screen
     {
         public static int width = 1024;
         public static int height = 768;
-        public static float dpi = 160;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
     }
 
     /// <summary>Kept in a file under Application.persistentDataPath; written by Save and on quit.</summary>
@@ -208,12 +188,9 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
         public static void SetString(string key, string value) { values[key] = value ?? ""; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -223,7 +200,6 @@ namespace UnityEngine
         /// <summary>When set, plain logs are printed too.</summary>
         public static bool Verbose;
 
-        public static bool isDebugBuild { get { return false; } }
 
         public static void Log(object message) { if (Verbose) Console.Error.WriteLine("[log] " + message); }
         public static void Log(object message, Object context) { Log(message); }
@@ -242,7 +218,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
         public override string ToString() { return text; }
     }
 
@@ -277,7 +252,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-        public static void UnloadUnusedAssets() { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
