@@ -64,7 +64,6 @@ namespace UnityEngine
         }
 
         public static IEnumerable<GameObject> AllObjects() { return Engine.AllObjects(); }
-        public static IEnumerable<GameObject> Roots() { return Engine.Roots(); }
     }
 
     internal static class Engine
@@ -416,7 +415,6 @@ namespace UnityEngine
                 if (!d.Key.destroyed) DestroyNow(d.Key);
             }
             ProcessLoad();
-            Input.EndFrame();
         }
 
         internal static void RequestLoad(string scene, bool additive)

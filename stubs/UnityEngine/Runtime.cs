@@ -57,7 +57,6 @@ namespace UnityEngine
     {
         static List<Touch> touchList = new List<Touch>();
         static Queue<Action> pending = new Queue<Action>();
-        static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static HashSet<KeyCode> downNow = new HashSet<KeyCode>();
         static Dictionary<int, Vector2> held = new Dictionary<int, Vector2>();
 
@@ -98,13 +97,10 @@ namespace UnityEngine
                     touchList.Add(new Touch { fingerId = h.Key, phase = TouchPhase.Stationary, position = h.Value, tapCount = 1 });
         }
 
-        internal static void EndFrame() { }
-
         internal static void Reset()
         {
             touchList.Clear();
             pending.Clear();
-            down.Clear();
             downNow.Clear();
             held.Clear();
         }
