@@ -17,10 +17,12 @@ public class Driver
         return new Driver();
     }
 
-    /// <summary>The active object with that name, or whose path ends with it (A/B).</summary>
+    /// <summary>The active object with that name, or whose path ends with it (A/B); NAME#N is the Nth of that name.</summary>
     public static GameObject Find(string name, bool activeOnly = true)
     {
-        string[] parts = name.Split('/');
+        int hash = name.LastIndexOf('#'), nth;
+        if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out nth)) { hash = name.Length; nth = 1; }
+        string[] parts = name.Substring(0, hash).Split('/');
         foreach (GameObject go in Host.AllObjects())
         {
             if (activeOnly && !go.activeInHierarchy) continue;
@@ -28,7 +30,7 @@ public class Driver
             bool match = true;
             for (int i = parts.Length - 1; i >= 0 && match; i--, t = t == null ? null : t.parent)
                 match = t != null && t.name == parts[i];
-            if (match) return go;
+            if (match && --nth == 0) return go;
         }
         return null;
     }
@@ -42,15 +44,17 @@ public class Driver
 
     public void Wait(float seconds) { Host.Wait(seconds); }
 
-    /// <summary>NGUI press, release and click on the object, then one frame.</summary>
-    public void Click(string name)
+    /// <summary>NGUI press, release and click on the object, then one frame; a disabled collider takes no touch.</summary>
+    public string Click(string name)
     {
         GameObject go = Need(name);
+        if (go.collider != null && !go.collider.enabled) return name + " cannot be pressed\n";
         UICamera.currentTouch = new UICamera.MouseOrTouch { pos = ScreenPoint(go), current = go, pressed = go };
         UICamera.Notify(go, "OnPress", true);
         UICamera.Notify(go, "OnPress", false);
         UICamera.Notify(go, "OnClick", null);
         Host.Frame();
+        return "";
     }
 
     /// <summary>The screen point of an object, seen by the camera that draws its layer.</summary>
@@ -83,6 +87,21 @@ public class Driver
             Input.QueueTouch(0, i < 6 ? TouchPhase.Moved : TouchPhase.Ended, i < 6 ? Vector2.Lerp(a, b, i / 5f) : b);
             Host.Frame();
         }
+    }
+
+    /// <summary>Two touches on the object, moved apart or together.</summary>
+    public void Pinch(string name, bool apart)
+    {
+        Vector2 c = ScreenPoint(Need(name));
+        for (int i = 0; i <= 6; i++)
+        {
+            TouchPhase phase = i == 0 ? TouchPhase.Began : i < 6 ? TouchPhase.Moved : TouchPhase.Ended;
+            Vector2 d = Vector2.right * (60 + 20 * (apart ? i : 6 - i));
+            Input.QueueTouch(0, phase, c - d, false);
+            Input.QueueTouch(1, phase, c + d);
+            Host.Frame();
+        }
+        Host.Frame();
     }
 
     public void Back()
@@ -175,13 +194,16 @@ public class Driver
         int sp = line.IndexOf(' ');
         string cmd = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
         string[] two = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-        if (rest.Length == 0 && cmd != "back" && cmd != "show" && cmd != "quit") return cmd + " needs an argument\n";
+        if (rest.Length == 0 && cmd != "back" && cmd != "show" && cmd != "quit" && cmd != "pause" && cmd != "resume") return cmd + " needs an argument\n";
         switch (cmd)
         {
-            case "click": Click(rest); break;
+            case "click": return Click(rest);
             case "tap": Tap(rest); break;
             case "drag": Drag(two[0], two.Length > 1 ? two[1] : two[0]); break;
+            case "pinch": Pinch(two[0], two.Length > 1 && two[1] == "apart"); break;
             case "back": Back(); break;
+            case "pause": Host.SendToAll("OnApplicationPause", true); break;
+            case "resume": Host.SendToAll("OnApplicationPause", false); Host.Frame(); break;
             case "activate": Activate(rest); break;
             case "type": Type(two[0], two.Length > 1 ? two[1] : ""); break;
             case "wait": Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;

@@ -1,11 +1,12 @@
-// Stand-ins for the ad (Chartboost) and analytics (Flurry) services: no ad is ever shown, and events
-// are only kept in memory.
+// Stand-ins for the ad (Chartboost) and analytics (Flurry) services: an ad is only a printed line, and
+// events are only kept in memory.
+using System;
 using System.Collections.Generic;
 
 public static class ChartboostAndroid
 {
     public static void init(string appId, string appSignature) { }
-    public static void showInterstitial(string location) { }
+    public static void showInterstitial(string location) { Console.WriteLine("[ad] interstitial " + location); }
 }
 
 public static class FlurryAndroid

@@ -126,6 +126,26 @@ public class LevelTests
     }
 
     [Fact]
+    public void GoingToTheBackgroundPausesTheLevelAndSchedulesRemindersOnce()
+    {
+        using (var play = Enter(1))
+        {
+            play.Run("click btnStartWave", "pause");
+            var reminder = EtceteraAndroid.scheduled.First();
+            play.Run("pause");
+            Assert.Same(reminder, EtceteraAndroid.scheduled.First());
+            Assert.Equal(0f, Time.timeScale);
+            Assert.False(Play.Get<AudioSource>("Game_Music_0").isPlaying);
+            play.Run("resume", "pause");
+            Assert.NotSame(reminder, EtceteraAndroid.scheduled.First());
+            play.Run("resume");
+            Assert.True(Play.Get<AudioSource>("Game_Music_0").isPlaying);
+            Assert.Equal(0f, Time.timeScale);
+            NoErrors();
+        }
+    }
+
+    [Fact]
     public void PauseResumesRestartsAndExitsAndTheSpeedButtonSwitches()
     {
         using (var play = Enter(1))

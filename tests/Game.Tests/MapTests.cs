@@ -35,7 +35,7 @@ public class MapTests
             Assert.Equal(1234, GlobalDataKeeper.goldCount);
             Assert.Equal(2, RuntimeGDK.runtime.levelToPlay.num);
             Assert.Equal(2, RuntimeGDK.runtime.levels[1].gainedStars);
-            Host.SendToAll("OnApplicationPause", true);
+            play.Run("pause");
             Assert.Equal(5, EtceteraAndroid.scheduled.Count);
         }
     }
@@ -84,13 +84,8 @@ public class MapTests
             play.Run("tap Gold", "tap Gold", "wait 2");
             Assert.True(RuntimeGDK.runtime.mapScale > before);
             Assert.True(RuntimeGDK.runtime.mapScale <= 1.4f);
-            Vector2 a = new Vector2(400, 384), b = new Vector2(600, 384);
-            Input.QueueTouch(0, TouchPhase.Began, a, false);
-            Input.QueueTouch(1, TouchPhase.Began, b);
-            Input.QueueTouch(0, TouchPhase.Moved, a + Vector2.right * 150, false);
-            Input.QueueTouch(1, TouchPhase.Moved, b - Vector2.right * 150);
             float zoomed = RuntimeGDK.runtime.mapScale;
-            play.Run("wait 0.1");
+            play.Run("pinch MapImage together");
             Assert.True(RuntimeGDK.runtime.mapScale < zoomed);
         }
     }
