@@ -8,7 +8,8 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Holds the checkpoint list in memory and moves it to and from an XML file under the persistent
-/// data path. The same file name is used for the Resources asset in copyFromResources.
+/// data path. The same file name, without its extension, is used for the Resources asset in
+/// copyFromResources.
 /// </summary>
 public static class CheckpointsKeeper {
 	static string xmlFilename = @"checkpoints.xml";
@@ -152,10 +153,15 @@ public static class CheckpointsKeeper {
 		TextReader textReader = new StreamReader(xmlFilePath);
 
 		// "as" leaves checkpoints null if the root is not a Checkpoints element; malformed XML
-		// throws instead.
-		checkpoints = deserializer.Deserialize(textReader) as Checkpoints;
-
-		textReader.Close();
+		// throws instead, after the file is closed.
+		try
+		{
+			checkpoints = deserializer.Deserialize(textReader) as Checkpoints;
+		}
+		finally
+		{
+			textReader.Close();
+		}
 	}
 
 	/// <summary>
@@ -179,7 +185,7 @@ public static class CheckpointsKeeper {
 	/// </summary>
 	public static void copyFromResources()
 	{
-		TextAsset data = Resources.Load(xmlFilename) as TextAsset;
+		TextAsset data = Resources.Load(Path.GetFileNameWithoutExtension(xmlFilename)) as TextAsset;
 
 		XmlSerializer deserializer = new XmlSerializer(typeof(Checkpoints));
 
