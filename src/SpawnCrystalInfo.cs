@@ -30,7 +30,6 @@ public class SpawnCrystalInfo
 	{
 		if (info == null || ReferenceEquals(info, this)) return;
 
-		// direction and startWorkTime are not copied and keep the defaults from this().
 		cellCoords = new Vector2(info.cellCoords.x, info.cellCoords.y);
 		enemy = info.enemy;
 		startDelay = info.startDelay;
@@ -38,5 +37,7 @@ public class SpawnCrystalInfo
 		mobCountToSpeedUp = info.mobCountToSpeedUp;
 		speedUp = info.speedUp;
 		minDelay = info.minDelay;
+		direction = info.direction;
+		startWorkTime = info.startWorkTime;
 	}
 }
