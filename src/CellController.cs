@@ -112,7 +112,7 @@ public class CellController : MonoBehaviour
 						cell.text.gameObject.SetActive(true);
 						cell.text.text = "cry " + (FillGrid.runtime.curLevelInfo.spawnCrystals.IndexOf(crystal) + 1);
 						cell.text.anchor = TextAnchor.MiddleCenter;
-						cell.text.transform.localPosition += new Vector3(0, 2.0f, 0);
+						cell.text.transform.localPosition = new Vector3(0, 2.0f, 0);
 				        cell.text.fontStyle = FontStyle.Bold;
 				        cell.text.color = Color.red;
 					}
@@ -122,6 +122,11 @@ public class CellController : MonoBehaviour
 					// A chosen cell with no flag set only becomes unwalkable.
 					cell.node.IsWalkable = false;
 				}
+			}
+			else
+			{
+				isNextCellGateBlock = false;
+				gateCells.Add(new Vector2(cell.node.x, cell.node.y));
 			}
 		}
 		else
