@@ -845,7 +845,7 @@ public class GameWindow : BaseWindow
 		{
 			gatesMenu.openBtn.SetActive( false );
 			gatesMenu.lockBtn.SetActive( false );
-			gatesMenu.repairBtn.SetActive (true);
+			gatesMenu.repairBtn.SetActive (RuntimeGDK.runtime.isGatesCanRepair);
 			gatesMenu.repairPrice.text = gate.reloadPrice.ToString();
 			if (gate.reloadPrice > TempLevelController.runtime.Money){
 				gatesMenu.repairBtn.transform.FindChild("Background").GetComponent<UISprite>().alpha = 0.5f;
@@ -873,7 +873,7 @@ public class GameWindow : BaseWindow
 
 			if (gate.isClosed)
 			{
-				gatesMenu.openBtn.SetActive( true );
+				gatesMenu.openBtn.SetActive( RuntimeGDK.runtime.isGatesActive );
 				gatesMenu.lockBtn.SetActive( false );
 			}
 			else

@@ -12,11 +12,15 @@ public class StuffContainer : MonoBehaviour {
 
     public static StuffContainer runtime;
     /// <summary>
-    /// Clears the static reference so a later scene's container can take over.
+    /// Clears the static reference, when it is this container, so a later scene's container can
+    /// take over.
     /// </summary>
     void OnDestroy()
     {
-        runtime = null;
+        if (runtime == this)
+        {
+            runtime = null;
+        }
     }
 
     void Awake()

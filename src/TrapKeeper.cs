@@ -52,7 +52,10 @@ public class TrapKeeper : MonoBehaviour
 
     private void OnDestroy()
     {
-        runtime = null;
+        if (runtime == this)
+        {
+            runtime = null;
+        }
     }
 
     void Awake()

@@ -193,6 +193,45 @@ public class TrapTests
     }
 
     [Fact]
+    public void TheGateMenuKeepsTheLevelsRepairAndOpenRulesFromFrameToFrame()
+    {
+        using (var play = Enter())
+        {
+            Gate gate = TempLevelController.runtime.gates.Single();
+            RuntimeGDK.runtime.isGatesCanRepair = false;
+            play.Run("tap Cell_14_16", "wait 0.1");
+            Assert.True(gate.isBroken);
+            Assert.Null(Play.Find("btnRepairGate"));
+            RuntimeGDK.runtime.isGatesCanRepair = true;
+            play.Run("tap Cell_10_10", "tap Cell_14_16", "click btnRepairGate", "click btnApprove");
+            Assert.True(gate.isClosed);
+            RuntimeGDK.runtime.isGatesActive = false;
+            GameWindow.runtime.OpenGateGameMenu(gate.transform);
+            play.Run("wait 0.1");
+            Assert.Null(Play.Find("btnOpenGate"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void ASecondTrapKeeperOrStuffContainerLeavesTheLevelsOwnInPlace()
+    {
+        using (var play = Enter())
+        {
+            TrapKeeper keeper = TrapKeeper.runtime;
+            StuffContainer container = StuffContainer.runtime;
+            UnityEngine.Object.Instantiate(keeper.gameObject);
+            UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Stuff/StuffContainer"));
+            play.Run("wait 0.1");
+            Assert.Same(keeper, TrapKeeper.runtime);
+            Assert.Same(container, StuffContainer.runtime);
+            Run(play, B("Cell_6_6", "Slot1"));
+            Assert.Equal("StakesWood_1(Clone)", Cell(5, 5).trap.name);
+            NoErrors();
+        }
+    }
+
+    [Fact]
     public void EnemiesBreakingThroughSmashTheBarricadeWhichFreesItsCellAndPlatform()
     {
         using (var play = Enter())
