@@ -21,12 +21,14 @@ public class Explosion : BaseObject {
             collider.enabled = true;
         }
 
-        // The explosion lives three frames after activation, then is hidden for reuse or destroyed
-        // when shouldDestroy is set.
-        if (curFrame < 3) {
+        // The explosion lives three frames after shouldExplode is set, then is hidden for reuse,
+        // with its count and collider reset, or destroyed when shouldDestroy is set.
+        if (shouldExplode && curFrame < 3) {
             ++curFrame;
             if (curFrame == 3) {
                 if (!shouldDestroy) {
+                    curFrame = 0;
+                    collider.enabled = false;
                     gameObject.SetActive(false);
                 } else {
                     Destroy(gameObject);
