@@ -231,8 +231,7 @@ public class BaseTrap : BaseObject
 			return;
 		}
 
-		// Any other trap holds fire while only heroes are in range. The loop stops at the first
-		// destroyed entry, so anything after it is not counted.
+		// Any other trap holds fire while only heroes are in range. Destroyed entries are skipped.
 		if (!(this is ConstantTrap))
 		{
 			bool isHeroInRange = false;
@@ -242,7 +241,7 @@ public class BaseTrap : BaseObject
 			{
 				if (turretsInRange[i] == null)
 				{
-					break;
+					continue;
 				}
 
 				if (LayerMask.LayerToName(turretsInRange[i].gameObject.layer) == "Hero")
@@ -406,12 +405,20 @@ public class BaseTrap : BaseObject
         {
             var movingTurret = other.transform.GetComponent<MovingTurret>();
 
+			if (movingTurret == null)
+			{
+				return;
+			}
+
             movingTurret.deathEvent -= RemoveTurret;
             RemoveTurret(movingTurret);
 
-            // RemoveConstant returns at once when the hero is not in the shared set, so calling it
-            // for any trap type is harmless.
-            RemoveConstant(movingTurret, true);
+            // Only a constant trap takes the hero out of the shared set; the hero may still stand in
+            // another constant trap while it leaves a trap of another kind.
+            if (this is ConstantTrap)
+            {
+                RemoveConstant(movingTurret, true);
+            }
 
             return;
         }
@@ -708,7 +715,7 @@ public class BaseTrap : BaseObject
 			{
 				if (turretsInRange[i] == null)
 				{
-					break;
+					continue;
 				}
 
 				if (LayerMask.LayerToName(turretsInRange[i].gameObject.layer) == "Hero")

@@ -63,6 +63,7 @@ public class DisableFlyTrap : BaseTrap {
         // starts after they leave.
         foreach (AffectedTurret affected in affectedTurrets) {
             affected.buff.ResetDelay();
+            affected.slowBuff.ResetDelay();
         }
     }
 

@@ -38,8 +38,7 @@ public class Gate : BaseTrap
 	{
         thisTurret = GetComponent<MovingTurret>();
 
-        // Subscribes to deathEventPrimary, while OnDestroy unsubscribes from deathEvent, so the
-        // handler added here stays on deathEventPrimary.
+        // Subscribes to deathEventPrimary; OnDestroy removes the handler again.
         this.GetComponent<MovingTurret>().deathEventPrimary += Death;
 
 		// Clips are picked by name substring, checked in this order, so a clip name holding both
@@ -248,6 +247,6 @@ public class Gate : BaseTrap
             FillGrid.runtime.grid.blockedNodes.Remove(curCell.node);
         }
 
-        this.GetComponent<MovingTurret>().deathEvent -= new MovingTurret.DeathEvent(Death);
+        this.GetComponent<MovingTurret>().deathEventPrimary -= new MovingTurret.DeathEvent(Death);
     }
 }
