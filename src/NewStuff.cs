@@ -42,7 +42,7 @@ public class NewStuff : MonoBehaviour
 		animation.Play("HideNewStuff");
 	}
 
-	void Update()
+	protected virtual void Update()
 	{
 		if (isShowing) {
 			curShowTime += Time.deltaTime;

@@ -24,8 +24,9 @@ public class NewTrap : NewStuff
 
 	}
 
-	void Update()
+	protected override void Update()
 	{
+		base.Update();
 		// The label is rewritten only when its length differs from the stored name.
 		if (name_lbl.text.Length == _name.Length) return;
 		name_lbl.text = _name;
