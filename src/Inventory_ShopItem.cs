@@ -94,15 +94,15 @@ public class Inventory_ShopItem : Inventory_BaseItem
 			}
 		}
 		int lvlNumber = 0;
-		// Ids up to 50 and from 71 upward use the potion marker level and show the hero label. Ids
-		// 51 to 70 use the shop marker level and show the potion duration.
+		// Ids up to 50 and from 71 upward use the shop marker level and show the hero label. Ids
+		// 51 to 70 use the potion marker level and show the potion duration.
 		if (itemInfo.id <= 50 || itemInfo.id >= 71)
 		{
-			lvlNumber = RuntimeGDK.runtime.PotionLevelNewMarker;
+			lvlNumber = RuntimeGDK.runtime.ShopLevelNewMarker;
 		}
 		else
 		{
-			lvlNumber = RuntimeGDK.runtime.ShopLevelNewMarker;
+			lvlNumber = RuntimeGDK.runtime.PotionLevelNewMarker;
 		}
 		if (MarkerNew != null)
 			MarkerNew.SetActive((itemInfo.minLvl == RuntimeGDK.runtime.levelToPlay.num)

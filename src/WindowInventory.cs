@@ -1016,6 +1016,7 @@ public class WindowInventory : MonoBehaviour
 			this.equippedItems.ForEach(a => 
 			{
 				a.setSelected(false);
+				a.itemInfo = null;
 				a.icon.enabled = false;
 			});
 		}

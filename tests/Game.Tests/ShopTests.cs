@@ -50,6 +50,18 @@ public class ShopTests
     }
 
     [Fact]
+    public void AShopItemLosesItsNewMarkOnceTheShopTabWasSeenOnItsLevel()
+    {
+        using (var play = Open("levelToPlay=2", "ShopLevelNewMarker=2"))
+        {
+            play.Run("click 02_btnInfoType_Shop", "wait 1");
+            Assert.Equal(6, Listed("ShopGrid")[0]);
+            Assert.Null(Play.Find("000/New"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
     public void AnEmptySlotSellsAHeroAndTooLittleGoldOpensTheMoneyShop()
     {
         using (var play = Open("goldCount=500"))
@@ -124,6 +136,22 @@ public class ShopTests
             Assert.Equal(850, Gold);
             Assert.Empty(Items.equippedItems[HeroName.Archer]);
             Assert.Equal("1", PlayerPrefs.GetString("buyedItems"));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AHeroWhoWearsNothingShowsEmptySlotsAfterOneWhoWearsAnItem()
+    {
+        using (var play = Open("goldCount=1000", "hero_slot_state_1=2", "hero_slot_hero_1=4"))
+        {
+            play.Run("click 02_btnInfoType_Shop", "wait 1", "click 000/Buy/bg", "click 01_btnInfoType_Heroes", "wait 1");
+            play.Run("drag 000/btn HeroVisual", "wait 1", "click Hero2/border", "wait 1");
+            Assert.Equal("Knight", Text("Stats/Hero"));
+            play.Run("click EqAttack/btn");
+            Assert.Null(Play.Find("ItemInfo"));
+            play.Run("click Hero1/border", "wait 1", "click EqAttack/btn");
+            Assert.Equal("Hunter's bow", Text("ItemInfo/Name"));
             NoErrors();
         }
     }
