@@ -75,11 +75,10 @@ public class MenuController : MonoBehaviour
     void Awake()
     {
         // Only one instance is kept. When a new one wakes, the old one is destroyed and the new
-        // one stops at once, so it never becomes runtime or creates its history stack.
+        // one takes its place as runtime, with its own history stack.
         if (runtime != null)
         {
             DestroyImmediate(runtime.gameObject);
-            return;
         }
 
         runtime = this;
@@ -133,8 +132,8 @@ public class MenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Closing every listed window also empties the popup history, since each window that is on top
-    /// gets popped in turn.
+    /// Closing every listed window also empties the popup history and clears popupWindow, even
+    /// where a popup lower in the history was closed while not on top.
     /// </summary>
     public void CloseAllWindows()
     {
@@ -142,6 +141,8 @@ public class MenuController : MonoBehaviour
         {
             CloseWindow(windowTransformList[i]);
         }
+        popupsWindowsHistory.Clear();
+        popupWindow = null;
     }
 
     /// <summary>

@@ -163,6 +163,21 @@ public class MenuTests
     }
 
     [Fact]
+    public void AMenuSceneLoadedOverTheOpenOneTakesOverItsWindows()
+    {
+        using (var play = Play.Returning())
+        {
+            Application.LoadLevelAdditive("LevelSelect");
+            play.Run("wait 2");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<MenuController>());
+            Assert.Equal(MenuController.runtime.windowTransformList[1], MenuController.runtime.popupWindow);
+            play.Run("click Play", "wait 2");
+            Assert.NotNull(Play.Find("Header"));
+            Assert.Equal("", Play.Errors);
+        }
+    }
+
+    [Fact]
     public void SharingSignedOutReportsFailureAndTheMenuGoesOn()
     {
         using (var play = Play.Returning())
