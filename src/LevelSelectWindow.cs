@@ -724,7 +724,8 @@ public class LevelSelectWindow : BaseWindow
 
 
 
-    // Input stays off until openingAnimFinished turns it back on.
+    // Input stays off until openingAnimFinished turns it back on, or starsAnimFinished when no
+    // level was opened.
     Common.ToggleInput(false);
 
     int levelNum = RuntimeGDK.runtime.showStarAnimationForLevelNum;
@@ -845,6 +846,10 @@ public class LevelSelectWindow : BaseWindow
 
       passedAnimFinished();
 
+    else
+
+      Common.ToggleInput(true);
+
   }
 
 
@@ -911,10 +916,10 @@ public class LevelSelectWindow : BaseWindow
 
   {
 
-    // Subscribes StartAnim on MenuController as this window is destroyed.
+    // Unsubscribes StartAnim from MenuController as this window is destroyed.
     if ((UnityEngine.Object)MenuController.runtime != (UnityEngine.Object)null)
 
-      MenuController.runtime.OnTransitWindowClosed += new MenuController.TransitWindowClosed(StartAnim);
+      MenuController.runtime.OnTransitWindowClosed -= new MenuController.TransitWindowClosed(StartAnim);
 
 
 

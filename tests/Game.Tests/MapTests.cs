@@ -152,6 +152,17 @@ public class MapTests
             Assert.True(Driver.Find("LevelButton_02/Dot_02", false).activeSelf);
             Assert.Empty(Play.Find("LevelButton_01").GetComponentsInChildren<TweenScale>(true));
         }
+        // A replay of a passed level that gains stars opens no level: the stars end the sequence.
+        using (var play = Play.Returning("levelToPlay=2", "Level_1_mode_Normal=1", "Level_1_stars=3"))
+        {
+            RuntimeGDK.runtime.isFromLevel = true;
+            RuntimeGDK.runtime.isMustShowStarAnimation = true;
+            RuntimeGDK.runtime.showStarAnimationForLevelNum = 1;
+            AnimatedPreloader.LoadLevel("LevelSelect");
+            play.Run("wait 10");
+            Assert.Empty(Play.Find("LevelButton_01").GetComponentsInChildren<TweenScale>(true));
+            Assert.Equal(0, Common.ToggleInput_counter);
+        }
     }
 
     [Fact]
