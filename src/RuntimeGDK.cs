@@ -464,7 +464,7 @@ public class RuntimeGDK : MonoBehaviour
     if (!Application.isPlaying || RuntimeGDK.runtime != this)
       return;
     this.Save();
-    this.SendReanimateHeroNatification();
+    this.SendBackNotifications();
     RuntimeGDK.runtime = (RuntimeGDK) null;
   }
 

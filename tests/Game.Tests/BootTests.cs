@@ -15,4 +15,16 @@ public class BootTests
         using (var play = Play.Returning())
             Assert.NotNull(Play.Find("MainMenu"));
     }
+
+    [Fact]
+    public void QuittingKeepsTheReturnRemindersWhenTheGameObjectsGo()
+    {
+        using (var play = Play.Returning("deadHero_Archer_isDead=1"))
+        {
+            play.Driver.Quit();
+            // After OnApplicationQuit the engine destroys every object.
+            UnityEngine.Object.DestroyImmediate(RuntimeGDK.runtime.gameObject);
+            Assert.Equal(6, EtceteraAndroid.scheduled.Count);
+        }
+    }
 }
