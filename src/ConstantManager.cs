@@ -67,8 +67,9 @@ public class ConstantManager : MonoBehaviour
         XmlSerializer serializer = new XmlSerializer(typeof(constItem[]), new XmlRootAttribute() { ElementName = "items" });
         // Relative path resolves against the process working directory; Start loads only when the
         // file is there.
-        StreamReader sr = new StreamReader("TestConst.xml");
-        Dictionary<string, int> dictionary = ((constItem[])serializer.Deserialize(sr)).ToDictionary(i => i.id, i => i.value);
+        Dictionary<string, int> dictionary;
+        using (StreamReader sr = new StreamReader("TestConst.xml"))
+            dictionary = ((constItem[])serializer.Deserialize(sr)).ToDictionary(i => i.id, i => i.value);
         foreach (KeyValuePair<string, int> item in dictionary)
         {
             // File values override the built-in defaults; ids absent from the defaults are added.

@@ -81,8 +81,8 @@ public class GlobalDataKeeper
 			boughtUpgradesSteps.Add(1);
 		}
 
-		// Defaults to 0 when the key was never saved, unlike the field's initial value of 1.
-		currentLevelNum = PlayerPrefs.GetInt("currentLevelNum");
+		// Defaults to 1, the field's initial value, when the key was never saved.
+		currentLevelNum = PlayerPrefs.GetInt("currentLevelNum", 1);
 	}
 
 	/// <summary>

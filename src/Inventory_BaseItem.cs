@@ -43,6 +43,7 @@ public abstract class Inventory_BaseItem : MonoBehaviour
 	#region Public methods
 	public virtual void setSelected(bool isSelected)
 	{
+		_isSelected = isSelected;
 		sprite_selection.gameObject.SetActive(isSelected);
 	}
 	
@@ -143,8 +144,8 @@ public abstract class Inventory_BaseItem : MonoBehaviour
 	{
 		if (currentItem != this) return;
 		
-		// The drag position is read from the first Input touch, not from UICamera.
-		touchPos = Input.touches[0].position;
+		// The drag position is read from UICamera's current touch, which a mouse drag also sets.
+		touchPos = UICamera.currentTouch.pos;
 		
 		//create the drag icon on first drag
 		if (sprite_DragIco == null)

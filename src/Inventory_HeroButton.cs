@@ -136,6 +136,7 @@ public class Inventory_HeroButton : MonoBehaviour
     #endregion
     public void setSelected(bool isSelected)
     {
+        _isSelected = isSelected;
         sprite_selection.gameObject.SetActive(isSelected);
     }
 	

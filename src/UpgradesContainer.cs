@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+[ExecuteInEditMode]
 public class UpgradesContainer : MonoBehaviour {
 	public List<Upgrade> upgrades;
 

@@ -97,6 +97,8 @@ public class WindowStartLevel : MonoBehaviour
     	selectedMode = LevelModeType.Normal;
     	ViewLockObjectActive(false);
     	lockStartLabel.SetActive(false);
+    	ico_OneLife.spriteName = "onelife_achievement";
+    	ico_Unique.spriteName = "skull_achievement";
     	handleSelection();
     	lbl_caption.text = string.Format("{0} {1} ", GetStringByKey("level"), selectedLevelButton.levelNum.ToString());
     	
