@@ -41,6 +41,8 @@ public class CameraController : MonoBehaviour {
     topRight = getPointPos(new Vector3(1, 1, 0));
     bottomRight = getPointPos(new Vector3(1, 0, 0));
     bottomLeft = getPointPos(new Vector3(0, 0, 0));
+
+    SingleTouchController.runtime.event_touchMoved += handleTouchMoved;
   }
   
   /// <summary>

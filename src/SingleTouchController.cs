@@ -18,7 +18,7 @@ public class SingleTouchController : MonoBehaviour {
   public List<Vector2> curTouchPos {get; private set;}
   public List<Vector2> delta {get; private set;}
   public List<TouchPhase> curTouchPhase {get; private set;}
-  public List<bool> wasMoved {get; private set;}
+  public Dictionary<int, bool> wasMoved {get; private set;}
   public int touchCount = 0;
 
   private string boxContent = string.Empty;
@@ -40,7 +40,7 @@ public class SingleTouchController : MonoBehaviour {
     curTouchPos = new List<Vector2>();
     curTouchPhase = new List<TouchPhase>();
     delta = new List<Vector2>();
-    wasMoved = new List<bool>();
+    wasMoved = new Dictionary<int, bool>();
     touchCount = 0;
   }
 	// Update is called once per frame
@@ -80,11 +80,13 @@ public class SingleTouchController : MonoBehaviour {
       touchCount = 0;
     }
 
-    // Iterates from the last touch down. wasMoved is indexed as touchCount - i - 1, so its entries
-    // follow this reversed order and are added on Began and removed on Ended.
+    // Iterates from the last touch down. wasMoved is keyed by the touch's fingerId, which stays the
+    // same while the finger is down; its entry is added on Began and removed on Ended or Canceled.
     for (int i = touchCount - 1; i >= 0; --i) {
-      // Canceled touches raise no events and never clear their wasMoved entry.
+      int fingerId = Input.GetTouch(i).fingerId;
+      // Canceled touches raise no events.
       if (curTouchPhase[i] == TouchPhase.Canceled) {
+        wasMoved.Remove(fingerId);
         continue;
       }
 
@@ -92,7 +94,7 @@ public class SingleTouchController : MonoBehaviour {
 
       switch (curTouchPhase[i]) {
         case TouchPhase.Began:
-          wasMoved.Add(false);
+          wasMoved[fingerId] = false;
           {
             RaycastHit hit = new RaycastHit();
             // A begin over NGUI UI skips the begin and object events. Its wasMoved entry is still
@@ -112,7 +114,7 @@ public class SingleTouchController : MonoBehaviour {
           }
           break;
         case TouchPhase.Moved:
-          wasMoved[touchCount - i - 1] = true;
+          wasMoved[fingerId] = true;
           if (event_touchMoved != null) {
             event_touchMoved(this, args);
           } 
@@ -127,10 +129,10 @@ public class SingleTouchController : MonoBehaviour {
             event_touchEnded(this, args);
           }
           // A tap is an end whose touch reported no Moved phase since it began.
-          if (event_touchEnded_nonMoved != null && !wasMoved[touchCount - i - 1]) {
+          if (event_touchEnded_nonMoved != null && !wasMoved[fingerId]) {
             event_touchEnded_nonMoved(this, args);
           }
-          wasMoved.RemoveAt(touchCount - i - 1);
+          wasMoved.Remove(fingerId);
           break;
       }
     }

@@ -506,7 +506,8 @@ public class TouchHandler : MonoBehaviour
                 {
                     if (heroObj == null || heroObj.Length == 0)
                     {
-                        GameObject.Destroy(selectionEnemyObjects[args.id].gameObject);
+                        if (selectionEnemyObjects[args.id] != null)
+                            GameObject.Destroy(selectionEnemyObjects[args.id].gameObject);
                         selectionEnemyObjects.Remove(args.id);
                     }
                 }
@@ -530,11 +531,11 @@ public class TouchHandler : MonoBehaviour
         foreach (KeyValuePair<int, MovingObject> mo in touchedObjects)
         {
 
-            // Returning here skips the remaining entries for this frame, not just this one. An
-            // entry whose key has no current touch position is also skipped.
+            // A destroyed hero, or an entry whose key has no current touch position, is skipped;
+            // the later entries are still redrawn.
             if(mo.Value == null || SingleTouchController.runtime.curTouchPos.Count <= mo.Key)
             {
-                return;
+                continue;
             }
             // Each frame this redraws the line from the hero's current position. TouchMoved draws
             // it from the start position instead, so the line's start can differ between the two.
