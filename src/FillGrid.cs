@@ -58,9 +58,8 @@ public class FillGrid : MonoBehaviour {
 
 		Fill ();
 
-		// This dereferences curLevelInfo without the null check above, so this path needs a loaded
-		// level.
-		if(!curLevelInfo.isWithoutHeroes){
+		// With no saved level loaded nothing is placed, so no heroes are put on the board either.
+		if(curLevelInfo != null && !curLevelInfo.isWithoutHeroes){
 			for(int i = 0; i < EnemyController.runtime.targets.Count; i++){
 				if(EnemyController.runtime.targets[i] != null){
 					// Each target is swapped for a fresh instance, and the list is repointed at
@@ -357,8 +356,8 @@ public class FillGrid : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Destroys the children immediately, so the old cells are gone before Fill creates new ones
-	/// under the same parent.
+	/// Destroys the children immediately and forgets their platform groups, so the old cells are
+	/// gone before Fill creates new ones under the same parent.
 	/// </summary>
 	public void Refill(){
 		var childCount = transform.childCount;
@@ -366,6 +365,7 @@ public class FillGrid : MonoBehaviour {
 		for(int i = childCount - 1; i >= 0; i--){
 			DestroyImmediate(transform.GetChild(i).gameObject);
 		}
+		visibleGroups.Clear();
 
 		Fill();
 	}

@@ -31,7 +31,7 @@ public class HUDFPS : MonoBehaviour
         timeleft -= Time.deltaTime;
         // Each frame adds its instantaneous rate scaled by timeScale, so a paused game (timeScale
         // 0) adds 0; averaging per frame keeps 5.5-frame intervals accurate.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.timeScale == 0 ? 0 : Time.timeScale / Time.deltaTime;
         ++frames;
         // Interval ended - store the result and start new interval
         if (timeleft <= 0.0)

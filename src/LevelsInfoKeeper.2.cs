@@ -29,7 +29,7 @@ public class LevelRewards
 
     /// <summary>
     /// Builds a pool with each itemId repeated chance times and picks one uniformly, e.g. chances 3
-    /// and 1 give odds of 75% and 25%. Returns -1 when there are no rewards.
+    /// and 1 give odds of 75% and 25%. Returns -1 when there are no rewards or none can be picked.
     /// </summary>
     public int getRewardItemId()
     {
@@ -47,7 +47,10 @@ public class LevelRewards
                 }
             }
 
-            itemId = list.randomElement();
+            if (list.Count > 0)
+            {
+                itemId = list.randomElement();
+            }
         }
 
         return itemId;

@@ -31,8 +31,8 @@ public class StarsController : MonoBehaviour {
 	}
 	
 	public void ActivateStars(int count) {
-		// This condition can never be true, so out-of-range counts reach SetStars.
-		if (count <= 0 && count > Stars.Length) {
+		// Out-of-range counts show no stars and play no clip.
+		if (count <= 0 || count > Stars.Length) {
 			show = false;
 			return ;
 		}

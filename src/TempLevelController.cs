@@ -522,7 +522,7 @@ public class TempLevelController : BaseObject
 	{
 		if (isWaitingStart)
 		{
-			Money = 100;
+			return;
 		}
 
 		if (GameWindow.runtime != null)

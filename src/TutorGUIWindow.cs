@@ -18,14 +18,15 @@ public class TutorGUIWindow : TutorialWindow {
         
         gameObject.SetActive(true);
         
+        targetObject = target;
         if (target != null)
         {
             SetTarget(target, true, shift);
-            targetObject = target;
             SetPosition(position);
             pointer.gameObject.SetActive(!confirmBtnShow);
         }
-		pointer.gameObject.SetActive(target!=null);
+		else
+			pointer.gameObject.SetActive(false);
 		confirmButton.SetActive(confirmBtnShow);
 	}
 	
@@ -70,6 +71,7 @@ public class TutorGUIWindow : TutorialWindow {
 			shoroh.size = new Vector3(0,0,1);
 			
 			shoroh.size = new Vector3(target.localScale.x, target.localScale.y,1);
+			shoroh.center = Vector3.zero;
 		}
 	}
 

@@ -131,9 +131,9 @@ public class WinWindow : BaseWindow
             return;
         }
 
-        // Uses fixedDeltaTime, so the count-up runs at a fixed step per frame rather than in real
-        // time.
-        countViewTimer += Time.fixedDeltaTime;
+        // Uses unscaledDeltaTime, so the count-up lasts countViewTime seconds at any frame rate,
+        // also while the game is paused.
+        countViewTimer += Time.unscaledDeltaTime;
         if (countViewTimer < countViewTime)
         {
             // Linear ramp. Example: 100 gold over 2 s shows 50 at 1 s.
