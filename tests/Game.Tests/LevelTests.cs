@@ -101,6 +101,9 @@ public class LevelTests
             Assert.Equal("Item_1", Play.Get<UISprite>("Reward/Item1").spriteName);
             Assert.Equal(2, PlayerPrefs.GetInt("levelToPlay"));
             Assert.Equal(3, PlayerPrefs.GetInt("Level_1_stars"));
+            var stars = Play.Get<StarsController>("Stars");
+            stars.ActivateStars(0);
+            stars.ActivateStars(4);
             play.Run("click btnRetry", "wait 2");
             Assert.Equal("0/2", Text("Waves"));
             Assert.Null(Play.Find("WinWindow"));
@@ -272,5 +275,63 @@ public class LevelTests
                 Assert.Equal(stars, GameWindow.runtime.gainedStars);
             }
         }
+    }
+
+    [Fact]
+    public void PinchingTheBoardZoomsTheCameraBetweenItsLimits()
+    {
+        using (var play = Enter(1))
+        {
+            Transform camera = Camera.main.transform;
+            float start = camera.position.y;
+            play.Run("pinch Cell_10_10 apart");
+            Assert.InRange(camera.position.y, 450, start - 1);
+            play.Run("pinch Cell_10_10 together", "pinch Cell_10_10 together");
+            Assert.Equal(start, camera.position.y, 2);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void ATapIsToldApartFromADragPerFingerAndACanceledTouchLeavesNoTrace()
+    {
+        using (var play = Enter(1))
+        {
+            var taps = new System.Collections.Generic.List<Vector2>();
+            SingleTouchController.runtime.event_touchEnded_nonMoved += (s, e) => taps.Add(e.curTouchPos);
+            Vector2 a = Driver.ScreenPoint(Play.Find("Cell_10_10")), b = Driver.ScreenPoint(Play.Find("Cell_12_12")), c = a + new Vector2(0, 40);
+            // The first finger drags while a second finger taps; each frame lists the fingers in order.
+            Touch(0, TouchPhase.Began, a);
+            Touch(0, TouchPhase.Moved, c);
+            Touch(0, TouchPhase.Stationary, c, 1, TouchPhase.Began, b);
+            Touch(0, TouchPhase.Stationary, c, 1, TouchPhase.Ended, b);
+            Touch(0, TouchPhase.Ended, c);
+            Assert.Equal(new[] { b }, taps);
+            // A drag the system cancels, then a tap.
+            Touch(0, TouchPhase.Began, a);
+            Touch(0, TouchPhase.Moved, c);
+            Touch(0, TouchPhase.Canceled, c);
+            Assert.Empty(SingleTouchController.runtime.wasMoved);
+            Touch(0, TouchPhase.Began, b);
+            Touch(0, TouchPhase.Ended, b);
+            Assert.Equal(new[] { b, b }, taps);
+            NoErrors();
+        }
+    }
+
+    /// <summary>One frame with the given touches: a finger, its phase and its point, for one or two fingers.</summary>
+    static void Touch(int finger, TouchPhase phase, Vector2 at, int finger2 = -1, TouchPhase phase2 = TouchPhase.Began, Vector2 at2 = new Vector2())
+    {
+        Input.QueueTouch(finger, phase, at, finger2 < 0);
+        if (finger2 >= 0) Input.QueueTouch(finger2, phase2, at2);
+        Host.Frame();
+    }
+
+    [Fact]
+    public void ARewardWithNothingToPickGivesNoItem()
+    {
+        var rewards = new LevelRewards();
+        rewards.itemsRewards.Add(new ItemLevelReward());
+        Assert.Equal(-1, rewards.getRewardItemId());
     }
 }
