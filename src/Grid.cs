@@ -24,11 +24,11 @@ public class Grid {
 	}
 
 	private Node[,] BuildCells(int wid, int hei, bool[,] walkableMatrix = null){
-		Node[,] res = new Node[wid, hei];
+		Node[,] res = new Node[hei, wid];
 
-		for (int i = 0; i < wid; i++)
+		for (int i = 0; i < hei; i++)
 		{
-			for (int j = 0; j < hei; j++)
+			for (int j = 0; j < wid; j++)
 			{
 				// Arguments are swapped so that CreateCell gets (column, row) for array slot [row,
 				// column].

@@ -31,9 +31,8 @@ public class JumpPointSearch {
 	
 	// compare functions for our heap
 	public int CMP(Node nodeA, Node nodeB) {
-		// The difference is truncated to int, so nodes whose f values differ by less than 1
-		// compare as equal in the heap.
-		return (int)(nodeA.f - nodeB.f);
+		// Only equal f values compare as equal in the heap.
+		return nodeA.f < nodeB.f ? -1 : (nodeA.f > nodeB.f ? 1 : 0);
 	}
 	
 	/// <summary>

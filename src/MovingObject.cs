@@ -189,12 +189,14 @@ public class MovingObject : BaseObject
 
         clockPoints = jps.FindPath(start.node.x, start.node.y, finishCell.node.x, finishCell.node.y, FillGrid.runtime.grid, ref thisTurret);
 
-        // When no path exists and the finish is blocked, the unit heads to the nearest reachable
-        // cell instead and that cell becomes the finish.
-        if (clockPoints.Count == 0 && !canPass(finish.node) && start != finish)
+        // When no path exists and the target cell is blocked, the unit heads to the nearest
+        // reachable cell instead (or stays when there is none) and, for a new finish, that cell
+        // becomes the finish.
+        if (clockPoints.Count == 0 && !canPass(finishCell.node) && start != finishCell)
         {
-            allWayCells = getPathToClosestNotBlockedSell(start, finish);	
-			finish = allWayCells.Last();        
+            allWayCells = getPathToClosestNotBlockedSell(start, finishCell) ?? getPath(clockPoints);
+			if (isNewFinish)
+				finish = allWayCells.Last();        
         }
         else
         {           
@@ -357,6 +359,7 @@ public class MovingObject : BaseObject
         if (targetTurret.moveObject != null)
         {
             SetTarget(targetTurret.moveObject.CurrentCell, true);
+            NullTarget();
             target = targetTurret;
             // Removed before adding so following the same target twice does not double the
             // handler.
@@ -366,6 +369,7 @@ public class MovingObject : BaseObject
         else if (targetTurret.GetComponent<SpawnCrystal>() != null)
         {
             SetTarget(targetTurret.GetComponent<SpawnCrystal>().curCell);
+            NullTarget();
             target = targetTurret;
         }
     }
@@ -382,12 +386,16 @@ public class MovingObject : BaseObject
         }
     }
 
+    /// <summary>
+    /// Stops following the target, so a later re-plan heads for finish instead.
+    /// </summary>
     public void NullTarget()
     {
         if (target != null && target.moveObject != null)
         {
             target.moveObject.event_changeCell -= SetTarget;
         }
+        target = null;
     }
 
     private void OnDestroy()
@@ -597,7 +605,7 @@ public class MovingObject : BaseObject
 		    }
 	    }
 
-        if (nextCell != finish)
+        if (nextCell != allWayCells.Last())
         {
             // Only a trap named "gates" is opened, and only when it is closed and not broken.
             if(isAutoOpenGates && nextCell.trap != null && nextCell.trap.name == "gates")

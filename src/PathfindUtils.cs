@@ -154,10 +154,12 @@ public class PathfindUtils {
 					blocked = true;
 					
 					// On a blocked line the last point that was reachable in a straight line is
-					// kept and becomes the new start.
+					// kept and becomes the new start, and this point becomes the new end.
 					newPath.Add(new Vector2(ex, ey));
 					sx = ex;
 					sy = ey;
+					ex = x;
+					ey = y;
 					break;
 				}
 			}
