@@ -176,7 +176,7 @@ public class AttackController : BaseObject {
             turrets.Add(turret);
         }
         // Subscribes again on each entry, so a target in range of two attacks gets two death
-        // handlers.
+        // handlers; RemoveTarget drops one on each exit.
         turret.deathEvent += new MovingTurret.DeathEvent(RemoveTargetEvent);
 
         // A player-chosen destination cell takes precedence over auto-targeting; the target is
@@ -213,20 +213,24 @@ public class AttackController : BaseObject {
     {
         if (ContainTarget(attack, turret))
         {
-            if (currentTarget == turret)
+            // A target still inside another attack's trigger stays the current and player target.
+            bool isInOtherRange = turretsInRange.Any(pair => pair.Key != attack && pair.Value.Contains(turret));
+            if (currentTarget == turret && !isInOtherRange)
             {
                 // Unhooks the cell-change subscription before clearing the target so the unit
                 // stops following it.
                 NullMTTarget(turret);
                 NullTarget();
             }
-            if (turretSetByPlayer == turret)
+            if (turretSetByPlayer == turret && !isInOtherRange)
             {
                 turretSetByPlayer = null;
             }
 
             turretsInRange[attack].Remove(turret);
             turrets.Remove(turret);
+            // Drops the death handler that this entry subscribed.
+            turret.deathEvent -= new MovingTurret.DeathEvent(RemoveTargetEvent);
         }
     }
 
@@ -263,6 +267,7 @@ public class AttackController : BaseObject {
 
     public void RemoveTargetAll(MovingTurret turret)
     {
+        bool isCurrentTarget = currentTarget == turret;
         foreach (var attack in allAttacks)
         {
             RemoveTarget(attack, turret);
@@ -272,7 +277,7 @@ public class AttackController : BaseObject {
         // to the idle animation.
         if (isAttacking && currentAttack != null)
         {
-            if (currentTarget == turret)
+            if (isCurrentTarget)
             {
                 currentAttack.RestartAttack();
                 GetComponent<AnimationController>().PlayAnimation(name + "_static", false);
@@ -395,7 +400,9 @@ public class AttackController : BaseObject {
 
     public void SetMTTarget(MovingTurret target)
     {
-        // Removes before adding so repeated calls never stack duplicate death handlers.
+        // Unhooks the previous target, then removes before adding so repeated calls never stack
+        // duplicate death handlers.
+        ClearEvents();
         target.deathEvent -= new MovingTurret.DeathEvent(thisTurret.TargetKilled);
         if (target.moveObject != null)
         {            
@@ -423,6 +430,7 @@ public class AttackController : BaseObject {
     {
         if (target != null && thisTurret.target == target)
         {
+            thisTurret.target.deathEvent -= new MovingTurret.DeathEvent(thisTurret.TargetKilled);
             if (thisTurret.target.moveObject != null)
             {
                 thisTurret.target.moveObject.event_changeCell -= new MovingObject.ChangeCell(SetMOObject);

@@ -242,6 +242,7 @@ public class BaseAttack : BaseObject
     public void RestartAttack()
     {
         curDelay = 0;
+        wasAttackAdded = false;
         parent.GetComponent<AttackController>().isAttacking = false;
         if (attackEnded != null)
             attackEnded(this);
@@ -262,7 +263,8 @@ public class BaseAttack : BaseObject
             parent.GetComponent<MovingTurret>().model.localRotation = Quaternion.Euler(new Vector3(0, parent.GetComponent<MovingTurret>().model.localRotation.eulerAngles.y, 0));
         }
 
-        // A zero-delay attack is announced once, since the charge loop below never runs for it.
+        // A zero-delay attack is announced once per restart, since the charge loop below never
+        // runs for it.
         if (delay == 0 && !wasAttackAdded)
         {
             wasAttackAdded = true;

@@ -56,11 +56,12 @@ public class BaseAura : MonoBehaviour {
 
     void OnTriggerExit(Collider other) {
         int index = affectedTurrets.IndexOf(other.transform.GetComponent<MovingTurret>());
-        // An exit is only handled when an effect exists at the same index; a unit without one
-        // stays listed.
-        if (index >= 0 && effectOnTurrets.Count > index) {
-            Destroy(effectOnTurrets[index].gameObject);
-            effectOnTurrets.RemoveAt(index);
+        // A listed unit is dropped on exit, and its effect too when the aura has one.
+        if (index >= 0) {
+            if (effectOnTurrets.Count > index) {
+                Destroy(effectOnTurrets[index].gameObject);
+                effectOnTurrets.RemoveAt(index);
+            }
             affectedTurrets.RemoveAt(index);
         }
     }

@@ -29,7 +29,7 @@ public class HealthBar : BaseObject {
             curOffset.x -= (curOffset.x - targetOffset.x) * Time.deltaTime;
         }
 
-        // targetOffset is written each frame, so the bar jumps straight to it.
-        renderer.materials[materialIndex].mainTextureOffset = targetOffset;
+        // The eased offset is written each frame, so the bar slides toward targetOffset.
+        renderer.materials[materialIndex].mainTextureOffset = curOffset;
     }
 }

@@ -236,9 +236,8 @@ public class MovingTurret : BaseObject
                 {
                     InitSpeed -= LevelDataKeeper.slowParamFastMobs;
                 }
-                // This writes the raw table speed straight back onto the mover, so the slowdown
-                // above reaches InitSpeed but not the current speed.
-                GetComponent<MovingObject>().speed = enemyStats.movingSpeed;
+                // The mover's current speed starts at InitSpeed, slowdown included.
+                GetComponent<MovingObject>().speed = InitSpeed;
                 moveObject.isCanFly = enemyStats.isCanFly;
                 // When there are no enemy cells, or all of them are in use, the mob spawns at grid
                 // node (10, 15) instead of its startNode.
@@ -490,6 +489,7 @@ public class MovingTurret : BaseObject
 
     public bool SetAttackTarget(MovingTurret turret)
     {
+        attackController.ClearEvents();
         target = turret;
         return attackController.SetAttackTarget(turret);
     }
