@@ -115,6 +115,7 @@ public class SpawnController : MonoBehaviour
         _nextWave = startWave;
         TempLevelController.runtime.Waves = curWave + 1;
         _delayLeft = waves[_nextWave].delayWave;
+        GameWindow.loaded -= SetWaves;
         GameWindow.loaded += SetWaves;
         isWaitingStart = false;
         if (isTest)
@@ -201,15 +202,16 @@ public class SpawnController : MonoBehaviour
             }
         }
                 NextWaveMonstrRespawnsByPointInd = new Dictionary<int, MonstrRespawn>();
-                // The pack index i chooses the enemy cell. The loop stops at the number of enemy
-                // cells so indexing stays in range.
+                // The point number of pack indecies[i] chooses the enemy cell. The loop stops at
+                // the number of enemy cells.
                 for (int i = 0; i < indecies.Count; i++)
         {
             if (i >= CellController.runtime.enemyCells.Count)
             {
                 break;
             }
-                        MonstrRespawn monstrRespawn = FillGrid.runtime.grid.GetNodeAt((int)CellController.runtime.enemyCells[indecies[i]].x, (int)CellController.runtime.enemyCells[indecies[i]].y).nodeCell.monsterRespawn;
+                        int point = waves[waveNum].pointNumbers[indecies[i]];
+                        MonstrRespawn monstrRespawn = FillGrid.runtime.grid.GetNodeAt((int)CellController.runtime.enemyCells[point].x, (int)CellController.runtime.enemyCells[point].y).nodeCell.monsterRespawn;
     
             monstrRespawn.gameObject.SetActive(true);
             // The icons tell which enemy categories (flying, on foot, boss, bomb) this point will
@@ -219,7 +221,7 @@ public class SpawnController : MonoBehaviour
                 waves[waveNum].packs[indecies[i]].packs.Any(a => Common.bossEnemies.Any(b => b == a.enemyType)),
                 waves[waveNum].packs[indecies[i]].packs.Any(a => Common.bombEnemies.Any(b => b == a.enemyType)));
                          
-                        NextWaveMonstrRespawnsByPointInd.Add(indecies[i], monstrRespawn);
+                        NextWaveMonstrRespawnsByPointInd.Add(point, monstrRespawn);
         }
     }
 
@@ -290,7 +292,7 @@ public class SpawnController : MonoBehaviour
                     {
                         _curPack[i] = _nextPack[i];
                         _nextPack[i] += 1;
-                        AddMob(waves[curWave].packs[i].packs[_curPack[i]].enemyType.ToString(), i);
+                        AddMob(waves[curWave].packs[i].packs[_curPack[i]].enemyType.ToString(), waves[curWave].pointNumbers[i]);
                     }
                 }
 
@@ -425,6 +427,7 @@ public class SpawnController : MonoBehaviour
 
     void OnDestroy()
     {
+        GameWindow.loaded -= SetWaves;
         runtime = null;
     }
 
