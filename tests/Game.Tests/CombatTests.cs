@@ -29,6 +29,7 @@ public class CombatTests
     static int Money { get { return TempLevelController.runtime.Money; } }
     static double[] R(params float[] v) { return v.Select(f => Math.Round(f, 3)).ToArray(); }
     static void NoErrors() { Assert.Equal("", Play.Errors); }
+    static Cell Cell(int x, int y) { return FillGrid.runtime.grid.GetNodeAt(x, y).nodeCell; }
 
     [Fact]
     public void HeroesEnterWithStatsUpgradesAndItemsWhoseBonusesDoNotPileUp()
@@ -74,6 +75,92 @@ public class CombatTests
             Assert.NotEqual(home, At(archer));
             Until(play, () => archer.attackController.currentTarget == thief, 10);
             Until(play, () => thief == null, 10);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AHeroSentTowardABlockedCellKeepsItsFinishStopsBesideItAndStaysPutWhenWalledIn()
+    {
+        using (var play = Enter())
+        {
+            MovingTurret knight = Unit("Knight");
+            play.Run("tap Knight", "tap Cell_12_6");
+            Until(play, () => At(knight) == "11,5" && !knight.moveObject.isMoving, 10);
+            knight.moveObject.SetTarget(Cell(10, 3), false);
+            Until(play, () => !knight.moveObject.isMoving, 10);
+            Assert.Equal("11,3", At(knight));
+            Assert.Equal(Cell(11, 5), knight.moveObject.finish);
+            foreach (int[] c in new[] { new[] { 11, 3 }, new[] { 11, 2 }, new[] { 11, 4 }, new[] { 10, 2 } })
+                FillGrid.runtime.grid.SetWalkableAt(c[0], c[1], false);
+            knight.moveObject.SetTarget(Cell(10, 3));
+            play.Run("wait 1");
+            Assert.Equal("11,3", At(knight));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AGridWiderThanHighFindsPathsAndASmoothedPathKeepsEveryTurnAroundItsWalls()
+    {
+        using (var play = Enter())
+        {
+            var grid = new Grid(5, 3, new[,] { { true, true, true, true, true }, { true, false, true, false, true }, { true, true, true, true, true } });
+            Assert.Equal(new[] { false, true }, new[] { grid.IsWalkableAt(3, 1), grid.IsWalkableAt(4, 2) });
+            List<Vector2> path = FillGrid.runtime.jps.FindPath(0, 0, 4, 2, grid, "Enemy", false, false, true);
+            Assert.Equal(new Vector2(4, 2), path.Last());
+            Vector2[] turns = { new Vector2(0, 0), new Vector2(2, 0), new Vector2(2, 2), new Vector2(4, 2) };
+            Assert.Equal(turns, PathfindUtils.SmoothenPath(grid, turns));
+        }
+    }
+
+    [Fact]
+    public void AnAuraWithoutAnEffectStopsHealingAMobThatLeftIt()
+    {
+        using (var play = Enter())
+        {
+            SpawnController.runtime.AddMob("Wolf", 0);
+            play.Run("wait 0.1");
+            MovingTurret wolf = Mobs.Single();
+            wolf.health = 20;
+            wolf.isInvulnerable = true;
+            SpawnController.runtime.AddMob("GoblinShaman", 0);
+            MovingTurret shaman = Mobs.Last();
+            shaman.GetComponentInChildren<HealingAura>().effect = null;
+            Until(play, () => wolf.health > 20, 2);
+            Until(play, () => (wolf.transform.position - shaman.transform.position).magnitude > 60, 5);
+            float health = wolf.health;
+            play.Run("wait 0.5");
+            Assert.Equal(health, wolf.health);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void EachPackOfAWaveEntersAtItsOwnSpawnPoint()
+    {
+        using (var play = Play.Returning("TutorLevel1=1", "TutorLevel2=1", "TutorLevel3=1", "levelToPlay=3"))
+        {
+            play.Run("click Play", "wait 2", "click LevelButton_02", "click Normal", "click Start", "wait 1");
+            SpawnController.runtime.waves[0].pointNumbers.Reverse();
+            play.Run("click btnStartWave", "wait 0.1");
+            Assert.Equal("13,0", At(Mobs.Single()));
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AHeroSentToACellAfterChasingAnEnemyKeepsToItWhenAGateCloses()
+    {
+        using (var play = Enter())
+        {
+            MovingTurret archer = Unit("Archer");
+            SpawnController.runtime.AddMob("BearWhite", 0);
+            play.Run("wait 0.1");
+            Mobs.Single().isInvulnerable = true;
+            play.Run("drag Archer BearWhite", "wait 1", "drag Archer Cell_16_9", "tap Cell_13_10", "click btnRepairGate", "click btnApprove");
+            Until(play, () => !archer.moveObject.isMoving, 10);
+            Assert.Equal("15,8", At(archer));
             NoErrors();
         }
     }
@@ -137,10 +224,12 @@ public class CombatTests
             MovingTurret archer = Unit("Archer"), knight = Unit("Knight");
             play.Run("tap Archer", "tap Cell_5_3");
             Until(play, () => At(archer) == "4,2" && !archer.moveObject.isMoving, 10);
+            LevelDataKeeper.slowParamFastMobs = 20;
             SpawnController.runtime.AddMob("Wolf", 0);
             play.Run("wait 0.1");
             MovingTurret wolf = Mobs.Single();
             wolf.isInvulnerable = true;
+            Assert.Equal(new[] { 70f - 20, 70f - 20 }, new[] { wolf.Speed, wolf.InitSpeed });
             Assert.Equal(knight, wolf.target);
             Until(play, () => wolf.attackController.currentTarget == knight, 20);
             knight.Damage(1000);
@@ -199,6 +288,86 @@ public class CombatTests
             bear.isInvulnerable = false;
             bear.Damage(-1000);
             Assert.Equal(300f, bear.health);
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AnAxeWithNoDelayStrikesAgainAfterEachBlowAndABlowOnAMobNoLongerTargetedIsCalledOff()
+    {
+        using (var play = Enter(() => { GlobalDataKeeper.Init(); GlobalDataKeeper.heroes["Barbarian"].attackDelay = 0; }))
+        {
+            MovingTurret barbarian = Unit("Barbarian");
+            BaseAttack axe = Attack("Barbarian");
+            int blows = 0;
+            axe.attackEnded += a => blows++;
+            play.Run("tap Barbarian", "tap Cell_12_6");
+            Until(play, () => At(barbarian) == "11,5" && !barbarian.moveObject.isMoving, 10);
+            SpawnController.runtime.AddMob("BearWhite", 0);
+            MovingTurret bear = Mobs.Single();
+            bear.isInvulnerable = true;
+            Assert.Equal(0f, axe.delay);
+            Until(play, () => blows >= 3, 30);
+            AttackController axes = barbarian.attackController;
+            Until(play, () => axes.isAttacking && axes.currentTarget == bear, 5);
+            axes.RemoveTargetAll(bear);
+            Assert.False(axes.isAttacking);
+            NoErrors();
+        }
+    }
+
+    /// <summary>The archer gets a knife beside her bow: a second attack, reaching only the next cells.</summary>
+    static void GiveTheArcherAKnife()
+    {
+        var knife = new GameObject("Knife");
+        knife.transform.parent = ((GameObject)Resources.Load("Prefabs/Heroes/Archer")).transform;
+        knife.layer = LayerMask.NameToLayer("HeroAttack");
+        BoxCollider blade = knife.AddComponent<BoxCollider>();
+        blade.isTrigger = true;
+        blade.size = new Vector3(32, 1, 32);
+        knife.AddComponent<BaseAttack>();
+    }
+
+    [Fact]
+    public void AnEnemyPickedByThePlayerStaysPickedWhileAnyAttackStillReachesIt()
+    {
+        using (var play = Enter(GiveTheArcherAKnife))
+        {
+            MovingTurret archer = Unit("Archer");
+            AttackController arms = archer.attackController;
+            BaseAttack bow = Attack("Archer"), knife = arms.allAttacks.Single(a => a.name == "Knife");
+            play.Run("tap Archer", "tap Cell_12_6");
+            Until(play, () => At(archer) == "11,5" && !archer.moveObject.isMoving, 10);
+            SpawnController.runtime.AddMob("BearWhite", 0);
+            MovingTurret bear = Mobs.Single();
+            bear.isInvulnerable = true;
+            Until(play, () => arms.ContainTarget(knife, bear), 20);
+            play.Run("drag Archer BearWhite");
+            Assert.Equal(bear, arms.turretSetByPlayer);
+            Until(play, () => !arms.ContainTarget(knife, bear), 10);
+            Assert.True(arms.ContainTarget(bow, bear));
+            Assert.Equal(new[] { bear, bear }, new[] { arms.turretSetByPlayer, arms.currentTarget });
+            NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AHeroSentAfterAnotherEnemyNoLongerFollowsTheFirst()
+    {
+        using (var play = Enter())
+        {
+            MovingTurret archer = Unit("Archer");
+            SpawnController.runtime.AddMob("Wolf", 0);
+            play.Run("wait 0.5");
+            SpawnController.runtime.AddMob("BearWhite", 0);
+            play.Run("wait 0.1");
+            MovingTurret wolf = Mobs[0], bear = Mobs[1];
+            archer.moveObject.SetTarget(wolf);
+            archer.moveObject.SetTarget(bear);
+            var headsForTheWolf = new List<bool>();
+            wolf.moveObject.event_changeCell += t => headsForTheWolf.Add(archer.moveObject.finish == t.moveObject.CurrentCell);
+            Until(play, () => headsForTheWolf.Count > 0, 2);
+            Assert.False(headsForTheWolf[0]);
             NoErrors();
         }
     }
