@@ -41,7 +41,7 @@ public class FillGrid : MonoBehaviour {
 	void Awake() {
 		transform.position = new Vector3(45.5f, 1, 1);
 		runtime = this;
-		cells = new Transform[rowCount, colCount];
+		cells = new Transform[colCount, rowCount];
 		jps = new JumpPointSearch();
 
 		var levelsInfoKeeper = Common.getLevelsInfoKeeper();

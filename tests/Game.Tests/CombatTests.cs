@@ -103,8 +103,12 @@ public class CombatTests
     [Fact]
     public void AGridWiderThanHighFindsPathsAndASmoothedPathKeepsEveryTurnAroundItsWalls()
     {
-        using (var play = Enter())
+        using (var play = Enter(() => ((GameObject)Resources.Load("Scenes/Game")).transform.Find("FillGrid").GetComponent<FillGrid>().colCount = 18))
         {
+            Assert.Equal(new[] { 18, 20 }, new[] { FillGrid.runtime.cells.GetLength(0), FillGrid.runtime.cells.GetLength(1) });
+            play.Run("click btnStartWave");
+            Until(play, () => Mobs.Count > 0, 10);
+            NoErrors();
             var grid = new Grid(5, 3, new[,] { { true, true, true, true, true }, { true, false, true, false, true }, { true, true, true, true, true } });
             Assert.Equal(new[] { false, true }, new[] { grid.IsWalkableAt(3, 1), grid.IsWalkableAt(4, 2) });
             List<Vector2> path = FillGrid.runtime.jps.FindPath(0, 0, 4, 2, grid, "Enemy", false, false, true);
