@@ -155,16 +155,16 @@ public class MovingTurret : BaseObject
             GetComponentInChildren<BaseAttack>().delay = GetComponentInChildren<BaseAttack>().initialDelay = heroStats.attackDelay;
             InitSpeed = heroStats.movingSpeed;
             LevelDataKeeper.InitItems(this);
-            if (GlobalDataKeeper.boughtUpgrades.Contains(7))
+            if (GlobalDataKeeper.boughtUpgrades.Contains((int)TrapsUpgrades.PlusHeroDamagePercent))
             {//damage
                 BaseAttack ba = GetComponentInChildren<BaseAttack>();
                 ba.damage += ba.damage * RuntimeGDK.runtime.GetUpgradeValue(TrapsUpgrades.PlusHeroDamagePercent) / 100f;
             }
-            if(GlobalDataKeeper.boughtUpgrades.Contains(6))
+            if(GlobalDataKeeper.boughtUpgrades.Contains((int)TrapsUpgrades.PlusHeroMSPercent))
             {
                 Speed += Speed * RuntimeGDK.runtime.GetUpgradeValue(TrapsUpgrades.PlusHeroMSPercent) / 100f;
             }
-            if (GlobalDataKeeper.boughtUpgrades.Contains(5))
+            if (GlobalDataKeeper.boughtUpgrades.Contains((int)TrapsUpgrades.PlusHeroHPPercent))
             {
                 health += health * RuntimeGDK.runtime.GetUpgradeValue(TrapsUpgrades.PlusHeroHPPercent) / 100f;
                 maxHealth = health;
@@ -172,7 +172,7 @@ public class MovingTurret : BaseObject
 
 
             //Animation upgrade
-            if(GlobalDataKeeper.boughtUpgrades.Contains(8) && attackController != null)
+            if(GlobalDataKeeper.boughtUpgrades.Contains((int)TrapsUpgrades.PlusHeroASPercent) && attackController != null)
             {
                 float value = RuntimeGDK.runtime.GetUpgradeValue(TrapsUpgrades.PlusHeroASPercent);
                 Dictionary<BaseAttack, Vector2> changes = new Dictionary<BaseAttack, Vector2>();
