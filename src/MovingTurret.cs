@@ -178,17 +178,17 @@ public class MovingTurret : BaseObject
                 Dictionary<BaseAttack, Vector2> changes = new Dictionary<BaseAttack, Vector2>();
                 foreach(var atk in attackController.allAttacks)
                 {
-                    float mul1 = atk.delay * value * 0.01f;
+                    float absDelay = atk.delay * value * 0.01f;
                     // Capping the cut at the current delay keeps the delay from going negative
                     // when the upgrade is 100% or more.
-                    mul1 = Mathf.Min(mul1, atk.delay);
-                    float mul2 = 0;
+                    absDelay = Mathf.Min(absDelay, atk.delay);
+                    float absAnimSpeed = 0;
                     if(atk.anim != null)
                     {
-                        mul2 = atk.anim.speed * value * 0.01f;
+                        absAnimSpeed = atk.anim.speed * value * 0.01f;
                     }
-                    changes.Add(atk, new Vector2(mul1, mul2));
-                    atk.delay -= mul1;
+                    changes.Add(atk, new Vector2(absDelay, absAnimSpeed));
+                    atk.delay -= absDelay;
                     // A delay of exactly zero is replaced by a tiny positive value, so the delay
                     // never ends up at zero.
                     if(atk.delay == 0)
@@ -197,7 +197,7 @@ public class MovingTurret : BaseObject
                     }
                     if(atk.anim != null)
                     {
-                        atk.anim.speed += mul2;
+                        atk.anim.speed += absAnimSpeed;
                     }
                 }
             }
