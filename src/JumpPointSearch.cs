@@ -209,7 +209,7 @@ public class JumpPointSearch {
 		
 		List<Vector2> neighbors = this.FindNeighbors(node);
 		for(int i=0; i<neighbors.Count; i++) {
-			Vector2 currPoint = (Vector2)neighbors[i];
+			Vector2 currPoint = neighbors[i];
 			
 			Vector2 jumpPoint = this.Jump((int)currPoint.x, (int)currPoint.y, nodeX, nodeY);
 			// Orthogonal-only units drop any jump point that is not on the same row or column as
