@@ -164,7 +164,7 @@ public class Heap
 			returnArray.Reverse();
 			// Only the indices below Count/2 have children. Going from the last of them back to 0
 			// builds the heap bottom-up, e.g. 7 nodes process 2, 1, 0.
-			List<int> indices = Ref1(array);
+			List<int> indices = ParentIndices(array);
 			indices.Reverse();
 			foreach(int j in indices)
 			{
@@ -182,7 +182,7 @@ public class Heap
 	/// <summary>
 	/// Lists 0 to Count/2-1; integer division already floors the count.
 	/// </summary>
-	private List<int> Ref1(List<Node> array)
+	private List<int> ParentIndices(List<Node> array)
 	{
 		List<int> lint = new List<int>();
 		for (int i = 0; i < (int)Mathf.Floor(array.Count / 2); i++)
