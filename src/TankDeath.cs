@@ -30,18 +30,18 @@ public class TankDeath : MonoBehaviour {
 
     void AnimMobUp()
     {
-        Transform Test;
+        Transform drop;
         // The spawned copy is placed at once; deathCell is only set if the parent has a
         // MovingObject.
-        Test = Instantiate(Inst, this.transform.position, this.transform.rotation) as Transform;
-        var turret = this.transform.parent.gameObject.GetComponent<MovingObject>();
-        if (turret == null)
+        drop = Instantiate(Inst, this.transform.position, this.transform.rotation) as Transform;
+        var mover = this.transform.parent.gameObject.GetComponent<MovingObject>();
+        if (mover == null)
         {
             return;
         }
-        Cell _cell = turret.CurrentCell;
+        Cell _cell = mover.CurrentCell;
         // Stores the grid cell of the dying unit so the spawned unit starts there.
-        Test.gameObject.GetComponent<TankDeath>().deathCell = new Vector2(_cell.node.x, _cell.node.y);
+        drop.gameObject.GetComponent<TankDeath>().deathCell = new Vector2(_cell.node.x, _cell.node.y);
     }
 
     public void AddRunMob() {
