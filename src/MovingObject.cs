@@ -185,22 +185,22 @@ public class MovingObject : BaseObject
         if (isNewFinish)
             finish = finishCell;
 
-        List<Vector2> clockPoints = new List<Vector2>();
+        List<Vector2> jumpPoints = new List<Vector2>();
 
-        clockPoints = jps.FindPath(start.node.x, start.node.y, finishCell.node.x, finishCell.node.y, FillGrid.runtime.grid, ref thisTurret);
+        jumpPoints = jps.FindPath(start.node.x, start.node.y, finishCell.node.x, finishCell.node.y, FillGrid.runtime.grid, ref thisTurret);
 
         // When no path exists and the target cell is blocked, the unit heads to the nearest
         // reachable cell instead (or stays when there is none) and, for a new finish, that cell
         // becomes the finish.
-        if (clockPoints.Count == 0 && !canPass(finishCell.node) && start != finishCell)
+        if (jumpPoints.Count == 0 && !canPass(finishCell.node) && start != finishCell)
         {
-            allWayCells = getPathToClosestNotBlockedSell(start, finishCell) ?? getPath(clockPoints);
+            allWayCells = getPathToClosestNotBlockedSell(start, finishCell) ?? getPath(jumpPoints);
 			if (isNewFinish)
 				finish = allWayCells.Last();        
         }
         else
         {           
-			allWayCells = getPath(clockPoints);
+			allWayCells = getPath(jumpPoints);
         }
 
         // A one-cell path means the unit already stands on its goal, so it only centers.
@@ -265,13 +265,13 @@ public class MovingObject : BaseObject
                             return resultPath;
                         }
 
-                        List<Vector2> clockPoints = jps.FindPath(startCell.node.x, startCell.node.y, (int) checkingCell.x, (int) checkingCell.y, FillGrid.runtime.grid, ref thisTurret);
+                        List<Vector2> jumpPoints = jps.FindPath(startCell.node.x, startCell.node.y, (int) checkingCell.x, (int) checkingCell.y, FillGrid.runtime.grid, ref thisTurret);
                         // The grid is reset after each search before the next one runs.
                         FillGrid.runtime.InitCells();
 
-                        if (clockPoints.Count != 0)
+                        if (jumpPoints.Count != 0)
                         {
-                            List<Cell> path = getPath(clockPoints);
+                            List<Cell> path = getPath(jumpPoints);
                             // && binds tighter than ||: a path is taken if none is kept yet, or if
                             // it is no longer and its Manhattan distance to the target is no
                             // greater.
