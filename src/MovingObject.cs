@@ -631,8 +631,8 @@ public class MovingObject : BaseObject
 	        {
 		        // If nextCell is not in allWayCells, IndexOf gives -1 and the unit heads to the
 		        // first cell.
-		        int curPointSize = allWayCells.IndexOf(nextCell);
-		        moveToCell(allWayCells[curPointSize + 1]);
+		        int curPointIndex = allWayCells.IndexOf(nextCell);
+		        moveToCell(allWayCells[curPointIndex + 1]);
 	        }
         }
         else
