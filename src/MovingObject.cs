@@ -221,9 +221,7 @@ public class MovingObject : BaseObject
 
     public bool canPass(Node node)
     {
-        bool condition = node.IsWalkable;
-
-        return condition;
+        return node.IsWalkable;
     }
 
     /// <summary>
