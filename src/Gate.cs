@@ -247,6 +247,6 @@ public class Gate : BaseTrap
             FillGrid.runtime.grid.blockedNodes.Remove(curCell.node);
         }
 
-        this.GetComponent<MovingTurret>().deathEventPrimary -= new MovingTurret.DeathEvent(Death);
+        this.GetComponent<MovingTurret>().deathEventPrimary -= Death;
     }
 }
