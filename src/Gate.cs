@@ -21,8 +21,7 @@ public class Gate : BaseTrap
         {
             // Price scales with missing health and is at least 1, e.g. repairPrice 10 at 35%
             // health gives 10 - 3 = 7, and at full health gives 1.
-            int returned = Mathf.Max(1, repairPrice - Mathf.FloorToInt(repairPrice * thisTurret.healthPercent));
-            return returned;
+            return Mathf.Max(1, repairPrice - Mathf.FloorToInt(repairPrice * thisTurret.healthPercent));
         }
     }
 
