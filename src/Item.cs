@@ -28,7 +28,7 @@ public class Item
         get
         {
             int basePrice = CurBuyPrice;
-            float percent = ItemsKeeper.runtime.SellPercent; ;
+            float percent = ItemsKeeper.runtime.SellPercent;
             if (GlobalDataKeeper.boughtUpgrades.Contains((int)TrapsUpgrades.PlusGoldPercentOnSell))
             {
                 // The upgrade value is a whole percent, so 10 adds 0.1 to the sell fraction.

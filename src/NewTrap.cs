@@ -55,6 +55,5 @@ public class NewTrap : NewStuff
 			AirIcon.SetActive(true);
 			break;
 		}
-		;
 	}
 }
