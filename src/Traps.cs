@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Trap ids; the _1 and _9 names are kept as they stand.
+/// Trap ids.
 /// </summary>
 public enum Traps {
 	StakesWood_1, Kapkan_1, SlowMetal_1,
