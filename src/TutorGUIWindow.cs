@@ -48,7 +48,7 @@ public class TutorGUIWindow : TutorialWindow {
 		// The next button is moved over the target and given its collider size so a tap on the
 		// target lands on the button.
 		nextBtn.transform.position = new Vector3(target.position.x,target.position.y,nextBtn.transform.position.z);
-		BoxCollider shoroh = nextBtn.GetComponent<BoxCollider>();
+		BoxCollider nextBtnCollider = nextBtn.GetComponent<BoxCollider>();
 		BoxCollider parentSize = target.GetComponent<BoxCollider>();
 		if (parentSize == null) 
 		{
@@ -63,15 +63,15 @@ public class TutorGUIWindow : TutorialWindow {
 		// instead.
 		if (parentSize != null && parentSize.size.x>1f && parentSize.size.y>1f)
 		{
-			shoroh.size = new Vector3(parentSize.size.x, parentSize.size.y,1);
-			shoroh.center  = new Vector3(parentSize.center.x, parentSize.center.y,parentSize.center.z);
+			nextBtnCollider.size = new Vector3(parentSize.size.x, parentSize.size.y,1);
+			nextBtnCollider.center  = new Vector3(parentSize.center.x, parentSize.center.y,parentSize.center.z);
 		}
 		else
 		{
-			shoroh.size = new Vector3(0,0,1);
+			nextBtnCollider.size = new Vector3(0,0,1);
 			
-			shoroh.size = new Vector3(target.localScale.x, target.localScale.y,1);
-			shoroh.center = Vector3.zero;
+			nextBtnCollider.size = new Vector3(target.localScale.x, target.localScale.y,1);
+			nextBtnCollider.center = Vector3.zero;
 		}
 	}
 
