@@ -21,38 +21,38 @@ public class LevelCellInformation
     /// </summary>
     public LevelCellInformation Clone()
     {
-        LevelCellInformation info2 = new LevelCellInformation();
-        info2.levelNum = levelNum;
+        LevelCellInformation clone = new LevelCellInformation();
+        clone.levelNum = levelNum;
 
         // Vector2 is a value type, so AddRange alone gives independent coordinates.
-        info2.heroCells = new List<Vector2>();
-        info2.heroCells.AddRange(heroCells);
+        clone.heroCells = new List<Vector2>();
+        clone.heroCells.AddRange(heroCells);
 
-        info2.enemyCells = new List<Vector2>();
-        info2.enemyCells.AddRange(enemyCells);
+        clone.enemyCells = new List<Vector2>();
+        clone.enemyCells.AddRange(enemyCells);
 
-        info2.targetCells = new List<Vector2>();
-        info2.targetCells.AddRange(targetCells);
+        clone.targetCells = new List<Vector2>();
+        clone.targetCells.AddRange(targetCells);
 
-        info2.trapBlockCells = new List<Vector2>();
-        info2.trapBlockCells.AddRange(trapBlockCells);
+        clone.trapBlockCells = new List<Vector2>();
+        clone.trapBlockCells.AddRange(trapBlockCells);
 
-        info2.cells = new List<CellClass>();
+        clone.cells = new List<CellClass>();
         foreach (CellClass cell in cells)
         {
-            info2.cells.Add(cell.Clone());
+            clone.cells.Add(cell.Clone());
         }
         // gates and barricades keep the empty lists set by the field initialisers and are filled
         // here.
         foreach (GateClass gate in gates)
         {
-            info2.gates.Add(gate.Clone());
+            clone.gates.Add(gate.Clone());
         }
         foreach (BarricadeClass barricade in barricades)
         {
-            info2.barricades.Add(barricade.Clone());
+            clone.barricades.Add(barricade.Clone());
         }
 
-        return info2;
+        return clone;
     }
 }
