@@ -1668,18 +1668,18 @@ public class GameWindow : BaseWindow
 	}
 
 	public Transform CreateReloadMarker( Vector3 position ) {
-		Transform winGO = (Transform)Instantiate( reloadMarker );
+		Transform marker = (Transform)Instantiate( reloadMarker );
 
 		var screenCoordinate = Camera.main.WorldToViewportPoint( position );
 		screenCoordinate = GUICamera.camera.ViewportToWorldPoint(screenCoordinate);
 		screenCoordinate.z = 0;
 
-		winGO.parent = transform;
-		winGO.localScale = Vector3.one;
-		winGO.position = screenCoordinate;
+		marker.parent = transform;
+		marker.localScale = Vector3.one;
+		marker.position = screenCoordinate;
 		// Raised 50 units above the trap's screen position, measured in the window's local space.
-		winGO.localPosition += Vector3.up * 50.0f;
-		return winGO;
+		marker.localPosition += Vector3.up * 50.0f;
+		return marker;
 	}
 
     /// <summary>
