@@ -1565,7 +1565,7 @@ public class GameWindow : BaseWindow
                 // fewer gives 1.
                 if ( TempLevelController.runtime.lives >= Common.getLoadedLevelInfo().lives - 2 ) {
                     gainedStars = 3;
-                } else if ( TempLevelController.runtime.lives >= (float)Common.getLoadedLevelInfo().lives * (float)Common.getLoadedLevelInfo().minLivesPercentForOneStar / 100f ) {
+                } else if ( TempLevelController.runtime.lives >= (float)Common.getLoadedLevelInfo().lives * Common.getLoadedLevelInfo().minLivesPercentForOneStar / 100f ) {
                     gainedStars = 2;
                 } else {
                     gainedStars = 1;

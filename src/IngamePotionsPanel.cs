@@ -60,7 +60,7 @@ public class IngamePotionsPanel : MonoBehaviour
 				BtnIngamePotions [j].gameObject.SetActive(false);
 			} else {			
 				BtnIngamePotions [j].gameObject.SetActive(true);
-				BtnIngamePotions [j].gameObject.GetComponent<BtnIngamePotion> ().potion = buyedViewPotions [itemIndex] as Item;
+				BtnIngamePotions [j].gameObject.GetComponent<BtnIngamePotion> ().potion = buyedViewPotions [itemIndex];
 				
 				BtnIngamePotions [j].gameObject.GetComponentInChildren<UILabel> ().effectStyle = UILabel.Effect.Outline;
 				BtnIngamePotions [j].gameObject.GetComponentInChildren<UILabel> ().effectColor = Color.black;

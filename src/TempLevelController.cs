@@ -776,7 +776,7 @@ public class TempLevelController : BaseObject
 		{
 			coef = sellCoef;
 		}
-		return (int)((float)(trap.curCell.trapPrice) * coef);
+		return (int)(trap.curCell.trapPrice * coef);
 	}
 
 
@@ -790,7 +790,7 @@ public class TempLevelController : BaseObject
 
 		BaseTrap trap = cell.trap.GetComponent<BaseTrap>();
 
-		int price = (int)trap.repairPrice;
+		int price = trap.repairPrice;
 		if (Money < price)
 		{
 			return false;
@@ -814,7 +814,7 @@ public class TempLevelController : BaseObject
 		}
 		BaseTrap trap = cell.trap.GetComponent<BaseTrap>();
 
-		int price = (int)trap.reloadPrice;
+		int price = trap.reloadPrice;
 
 
 		// Change price 
