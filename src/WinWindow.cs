@@ -397,7 +397,7 @@ public class WinWindow : BaseWindow
             string[] perms = { "email", "user_likes" };
             // On successful login, sessionOpenedEvent calls this method again to show the share
             // dialog.
-            FacebookAndroid.loginWithReadPermissions(perms); ;
+            FacebookAndroid.loginWithReadPermissions(perms);
         }
         else
         {
