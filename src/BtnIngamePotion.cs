@@ -212,7 +212,7 @@ public class BtnIngamePotion : MonoBehaviour {
         }
 
         ItemsKeeper.runtime.buyedItems.Remove(_potion.id);
-        int counts = (from a in ItemsKeeper.runtime.buyedItems where (ItemsKeeper.runtime.GetItemByID(a).type == ItemType.Potion) && (ItemsKeeper.runtime.GetItemByID(a).potionParams.type == _potion.potionParams.type) && (ItemsKeeper.runtime.GetItemByID(a).potionParams.size == _potion.potionParams.size) select a).Count<int>();
+        int counts = (from a in ItemsKeeper.runtime.buyedItems where (ItemsKeeper.runtime.GetItemByID(a).type == ItemType.Potion) && (ItemsKeeper.runtime.GetItemByID(a).potionParams.type == _potion.potionParams.type) && (ItemsKeeper.runtime.GetItemByID(a).potionParams.size == _potion.potionParams.size) select a).Count();
 
         // When none are left the panel rebuilds, dropping this button, so the label is not
         // updated.
