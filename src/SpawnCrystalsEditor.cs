@@ -28,10 +28,10 @@ public class SpawnCrystalsEditor : BaseWindow {
         // The level's own list, so Save edits it in place.
         crystals = Common.getLoadedLevelInfo().spawnCrystals;
         grid.RemoveChildren();
-        int waveIter = 0;
+        int crystalIter = 0;
         foreach (SpawnCrystalInfo item in crystals) {
             Transform tr = grid.AddChild(cryItem);
-            tr.GetComponent<SpawnCrystalItem>().lbl_cryNum.text = (waveIter + 1).ToString();
+            tr.GetComponent<SpawnCrystalItem>().lbl_cryNum.text = (crystalIter + 1).ToString();
             tr.GetComponent<SpawnCrystalItem>().lbl_startWave.text = item.startWave.ToString();
             tr.GetComponent<SpawnCrystalItem>().lbl_startDelay.text = item.startDelay.ToString();
             tr.GetComponent<SpawnCrystalItem>().lbl_minDelay.text = item.minDelay.ToString();
@@ -46,8 +46,8 @@ public class SpawnCrystalsEditor : BaseWindow {
                 p.draggablePanel = grid.parent.GetComponent<UIDraggablePanel>();
             }
             // The row name is the crystal index that btnSaveClick reads back.
-            tr.name = waveIter.ToString();
-            waveIter++;
+            tr.name = crystalIter.ToString();
+            crystalIter++;
         }
         grid.GetComponent<UIGrid>().Reposition();
     }
