@@ -8,7 +8,7 @@ public class swithLevel10 : MonoBehaviour {
 	/// <summary>
 	/// True while level10_1 is the one shown.
 	/// </summary>
-	bool flag = false;
+	bool isLevel10_1Shown = false;
 
 	// Use this for initialization
 	void Start () {
@@ -22,17 +22,17 @@ public class swithLevel10 : MonoBehaviour {
 		if (GUI.Button(new Rect(Screen.width * 0.0f,Screen.height * .1f,
 		                        Screen.width * .07f,Screen.height * .04f),"swithBack")) {
 
-			if (flag)
+			if (isLevel10_1Shown)
 				{
 						level10_1.SetActive (false);
 						level10.SetActive (true);
-						flag = false;
+						isLevel10_1Shown = false;
 				}
 			else
 				{
 					level10_1.SetActive (true);
 					level10.SetActive (false);
-					flag = true;
+					isLevel10_1Shown = true;
 				}
 		}
 	}
