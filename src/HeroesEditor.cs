@@ -71,11 +71,11 @@ public class HeroesEditor : BaseWindow {
 	}
 
 	private void AddItems(KeyValuePair<string, HeroStats> it_stats) {
-		Transform temp = Instantiate(itemPrefab) as Transform;
-		temp.parent = grid;
-		temp.localScale = Vector3.one;
-		temp.localPosition = Vector3.zero;
-		temp.GetComponentInChildren<UILabel>().text = it_stats.Key;
+		Transform item = Instantiate(itemPrefab) as Transform;
+		item.parent = grid;
+		item.localScale = Vector3.one;
+		item.localPosition = Vector3.zero;
+		item.GetComponentInChildren<UILabel>().text = it_stats.Key;
 	}
 	#endregion
 	#region response methods
