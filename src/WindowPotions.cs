@@ -34,12 +34,12 @@ public class WindowPotions : MonoBehaviour
 
 	public void ExitInGame()
 	{
-		// The game is unpaused only if it was not already paused. -1 is Unity's never-sleep
-		// timeout, which keeps the screen on during play.
+		// The game is unpaused only if it was not already paused. NeverSleep keeps the screen on
+		// during play.
 		if (!GameWindow.runtime.isGamePaused)
 		{
 			GameWindow.runtime.SetPause(false);
-			Screen.sleepTimeout = -1;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		}
 		
 		gameObject.SetActive(false);
