@@ -1400,13 +1400,13 @@ public class WindowInventory : MonoBehaviour
             return;
         }
 
-        var items1 = new List<Item>();
+        var newItems = new List<Item>();
         // A marker shows only for items that unlock exactly at this level and have not been
         // bought; level 1 is skipped above.
-        items1.AddRange(ItemsKeeper.runtime.items.Where(a => a.minLvl == RuntimeGDK.runtime.levelToPlay.num &&
-                                                        !ItemsKeeper.runtime.buyedItems.Contains(a.id)).ToList());
-        bool isAnyNewPotionAvailable = items1.Count(item => item.type == ItemType.Potion) != 0;
-        bool isAnyNewItemAvailable = items1.Count(item => item.type != ItemType.Potion) != 0;
+        newItems.AddRange(ItemsKeeper.runtime.items.Where(a => a.minLvl == RuntimeGDK.runtime.levelToPlay.num &&
+                                                          !ItemsKeeper.runtime.buyedItems.Contains(a.id)).ToList());
+        bool isAnyNewPotionAvailable = newItems.Count(item => item.type == ItemType.Potion) != 0;
+        bool isAnyNewItemAvailable = newItems.Count(item => item.type != ItemType.Potion) != 0;
 
         menuCataloge[1].NewMarkerActivate(RuntimeGDK.runtime.levelToPlay.num, isAnyNewItemAvailable);
         menuCataloge[2].NewMarkerActivate(RuntimeGDK.runtime.levelToPlay.num, isAnyNewPotionAvailable);
