@@ -1317,7 +1317,7 @@ public class WindowInventory : MonoBehaviour
 		// Newest unlocks come first, sorted by minLvl from high to low.
 		var preAddItems = levelItems.OrderByDescending(a => a.minLvl).ToList();
 		
-		List<Item> preAddItems1;
+		List<Item> categoryItems;
 		// In the potion shop the shared category buttons are reused as potion groups: Artefact
 		// means moving speed, Attack means invisible or damage, Defense means life or
 		// invulnerable.
@@ -1325,29 +1325,29 @@ public class WindowInventory : MonoBehaviour
 		{
 			if(selectedItemCategory.category == ItemsCategories.Artefact)
 			{
-				preAddItems1 = preAddItems.Where(a=> a.potionParams.type == PotionModifyers.PotionType.MovingSpeed).ToList();
+				categoryItems = preAddItems.Where(a=> a.potionParams.type == PotionModifyers.PotionType.MovingSpeed).ToList();
 			}
 			else if(selectedItemCategory.category == ItemsCategories.Attack)
 			{
-				preAddItems1 = preAddItems.Where(a=> a.potionParams.type == PotionModifyers.PotionType.Invisible || 
+				categoryItems = preAddItems.Where(a=> a.potionParams.type == PotionModifyers.PotionType.Invisible || 
 				                                 a.potionParams.type == PotionModifyers.PotionType.Damage).ToList();
 			}
 			else if(selectedItemCategory.category == ItemsCategories.Defense)
 			{
-				preAddItems1 = preAddItems.Where(a=> a.potionParams.type == PotionModifyers.PotionType.Life || 
+				categoryItems = preAddItems.Where(a=> a.potionParams.type == PotionModifyers.PotionType.Life || 
 				                                 a.potionParams.type == PotionModifyers.PotionType.Invulnerable).ToList();
 			}
 			else
 			{
-				preAddItems1 = preAddItems;
+				categoryItems = preAddItems;
 			}
 		}
 		else
 		{
-			preAddItems1 = preAddItems;
+			categoryItems = preAddItems;
 		}
 		
-		var items = preAddItems1.ToList();
+		var items = categoryItems.ToList();
 		if (items.Count == 0)
 		{
 			BuyAllLabel.SetActive(true);
