@@ -1765,9 +1765,9 @@ public class WindowInventory : MonoBehaviour
 
 	public void ShowRateWindow()
 	{
-		int curLevel = RuntimeGDK.runtime.RateIndex;
+		int rateIndex = RuntimeGDK.runtime.RateIndex;
 
-		if (curLevel == 3)
+		if (rateIndex == 3)
 		{
 			RateWindow.gameObject.SetActive(true);
 		}
