@@ -68,8 +68,6 @@ public class Inventory_UpgradeItem : MonoBehaviour
             steps_bg.spriteName = steps_bg.spriteName.Replace("_blue", "_gray");
 		}
 
-        int step = RuntimeGDK.runtime.GetUpgrade(upgradeType).step;
-
 	    for (int i = 0; i < sprites_steps.Count; i++) {
 			// Step sprites below the current step use variant 2. With step 2 and four sprites, the
 			// first two show "2" and the rest "1".
