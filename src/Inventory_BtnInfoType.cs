@@ -30,7 +30,7 @@ public class Inventory_BtnInfoType : MonoBehaviour
 	private Color deselectedLabelNameColor;
 	
 	/// <summary>
-	/// The Equipment button presses itself once, on its first LateUpdate, so that tab opens by
+	/// The Heroes button presses itself once, on its first LateUpdate, so that tab opens by
 	/// default.
 	/// </summary>
 	private bool defaultclick = false;

@@ -37,7 +37,7 @@ public class Inventory_InventoryItem : Inventory_BaseItem
 	protected override bool isDragAvailable()
 	{
 		bool available = true;
-		// Empty slots and potions can never be dragged. In Equipment mode, only items whose heroes
+		// Empty slots and potions can never be dragged. In Heroes mode, only items whose heroes
 		// flags include the selected hero can be dragged.
 		if (itemInfo == null || itemInfo.type == ItemType.Potion)
 		{
