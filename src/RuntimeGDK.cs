@@ -251,20 +251,20 @@ public class RuntimeGDK : MonoBehaviour
     this.levels = new Dictionary<int, LevelInfo>();
     // Level numbers of 100 and above are excluded from progress tracking, as are null entries in
     // the prefab list.
-    List<int> list1 = this.prefab_Levels.levels.Where<StaticLevelInfo>((Func<StaticLevelInfo, bool>) (a => a != null)).Select<StaticLevelInfo, int>((Func<StaticLevelInfo, int>) (a => a.levelNum)).Where<int>((Func<int, bool>) (num => num < 100)).ToList<int>();
+    List<int> list1 = this.prefab_Levels.levels.Where(a => a != null).Select(a => a.levelNum).Where(num => num < 100).ToList();
     list1.Sort();
     foreach (int num in list1)
     {
       LevelInfo levelInfo = new LevelInfo();
       levelInfo.num = num;
-      levelInfo.gainedStars = PlayerPrefs.GetInt(string.Format("Level_{0}_stars", (object) num), 0);
+      levelInfo.gainedStars = PlayerPrefs.GetInt(string.Format("Level_{0}_stars", num), 0);
       foreach (LevelModeType mode in enumValues)
       {
-        if (PlayerPrefs.GetInt(string.Format("Level_{0}_mode_{1}", (object) num, (object) mode.ToString()), 0) == 1)
+        if (PlayerPrefs.GetInt(string.Format("Level_{0}_mode_{1}", num, mode.ToString()), 0) == 1)
           levelInfo.setIsModeCompleted(mode, true);
-        if (PlayerPrefs.GetInt(string.Format("Level_{0}_mode_{1}_firstItemGained", (object) levelInfo.num, (object) mode.ToString()), 0) == 1)
+        if (PlayerPrefs.GetInt(string.Format("Level_{0}_mode_{1}_firstItemGained", levelInfo.num, mode.ToString()), 0) == 1)
           levelInfo.setIsFirstItemRewardGained(mode, true);
-        levelInfo.setGainedGold(mode, PlayerPrefs.GetInt(string.Format("Level_{0}_mode_{1}_gainedGold", (object) levelInfo.num, (object) mode.ToString()), 0));
+        levelInfo.setGainedGold(mode, PlayerPrefs.GetInt(string.Format("Level_{0}_mode_{1}_gainedGold", levelInfo.num, mode.ToString()), 0));
       }
       // Duplicate level numbers in the prefab keep the first entry; later duplicates are ignored
       // rather than throwing.
@@ -289,7 +289,7 @@ public class RuntimeGDK : MonoBehaviour
     this.heroSlotsStates = new List<Inventory_HeroButton.State>();
     for (int index = 0; index < 4; ++index)
     {
-      Inventory_HeroButton.State state = (Inventory_HeroButton.State) PlayerPrefs.GetInt(string.Format("hero_slot_state_{0}", (object) index), 0);
+      Inventory_HeroButton.State state = (Inventory_HeroButton.State) PlayerPrefs.GetInt(string.Format("hero_slot_state_{0}", index), 0);
       this.heroSlotsStates.Add(state);
     }
     // Slot 0 is always owned and always holds the Archer, whatever was saved.
@@ -304,7 +304,7 @@ public class RuntimeGDK : MonoBehaviour
     this.heroSlotsHeroes = new List<HeroName>();
     for (int index = 0; index < 4; ++index)
     {
-      HeroName heroName = (HeroName) PlayerPrefs.GetInt(string.Format("hero_slot_hero_{0}", (object) index), 0);
+      HeroName heroName = (HeroName) PlayerPrefs.GetInt(string.Format("hero_slot_hero_{0}", index), 0);
       this.heroSlotsHeroes.Add(heroName);
     }
     this.heroSlotsHeroes[0] = HeroName.Archer;
@@ -346,18 +346,18 @@ public class RuntimeGDK : MonoBehaviour
     List<LevelModeType> enumValues = Common.getEnumValues<LevelModeType>();
     foreach (LevelInfo levelInfo in this.levels.Values)
     {
-      PlayerPrefs.SetInt(string.Format("Level_{0}_stars", (object) levelInfo.num), levelInfo.gainedStars);
+      PlayerPrefs.SetInt(string.Format("Level_{0}_stars", levelInfo.num), levelInfo.gainedStars);
       foreach (LevelModeType mode in enumValues)
       {
         if (levelInfo.getIsModeCompleted(mode))
-          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}", (object) levelInfo.num, (object) mode.ToString()), 1);
+          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}", levelInfo.num, mode.ToString()), 1);
         else
-          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}", (object) levelInfo.num, (object) mode.ToString()), 0);
+          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}", levelInfo.num, mode.ToString()), 0);
         if (levelInfo.getIsFirstItemRewardGained(mode))
-          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}_firstItemGained", (object) levelInfo.num, (object) mode.ToString()), 1);
+          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}_firstItemGained", levelInfo.num, mode.ToString()), 1);
         else
-          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}_firstItemGained", (object) levelInfo.num, (object) mode.ToString()), 0);
-        PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}_gainedGold", (object) levelInfo.num, (object) mode.ToString()), levelInfo.getGainedGold(mode));
+          PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}_firstItemGained", levelInfo.num, mode.ToString()), 0);
+        PlayerPrefs.SetInt(string.Format("Level_{0}_mode_{1}_gainedGold", levelInfo.num, mode.ToString()), levelInfo.getGainedGold(mode));
       }
     }
     PlayerPrefs.SetInt("currentTutorNum", RuntimeGDK.currentTutorNum);
@@ -366,9 +366,9 @@ public class RuntimeGDK : MonoBehaviour
     PlayerPrefs.SetInt("ShopLevelNewMarker", this.ShopLevelNewMarker);
     PlayerPrefs.SetInt("PotionLevelNewMarker", this.PotionLevelNewMarker);
     for (int index = 0; index < this.heroSlotsStates.Count; ++index)
-      PlayerPrefs.SetInt(string.Format("hero_slot_state_{0}", (object) index), (int) this.heroSlotsStates[index]);
+      PlayerPrefs.SetInt(string.Format("hero_slot_state_{0}", index), (int) this.heroSlotsStates[index]);
     for (int index = 0; index < this.heroSlotsHeroes.Count; ++index)
-      PlayerPrefs.SetInt(string.Format("hero_slot_hero_{0}", (object) index), (int) this.heroSlotsHeroes[index]);
+      PlayerPrefs.SetInt(string.Format("hero_slot_hero_{0}", index), (int) this.heroSlotsHeroes[index]);
     PlayerPrefs.SetFloat("mapScale", this.mapScale);
     foreach (HeroState heroDeadState in this.heroDeadStates)
       heroDeadState.Save();
@@ -410,7 +410,7 @@ public class RuntimeGDK : MonoBehaviour
 
   public float GetUpgradeValue(TrapsUpgrades upgrade)
   {
-    Upgrade upgrade1 = this.upgrades_container.upgrades.FirstOrDefault<Upgrade>((Func<Upgrade, bool>) (a => a.type == upgrade));
+    Upgrade upgrade1 = this.upgrades_container.upgrades.FirstOrDefault(a => a.type == upgrade);
     if (upgrade1 == null)
       return 0.0f;
     // Refreshes the cached step from bought-upgrade data. Step 0 means not bought; step n reads
@@ -435,7 +435,7 @@ public class RuntimeGDK : MonoBehaviour
   {
     // First throws when the type is absent from the container, unlike GetUpgradeValue, which
     // returns 0.
-    Upgrade upgrade = this.upgrades_container.upgrades.First<Upgrade>((Func<Upgrade, bool>) (a => a.type == upgradeType));
+    Upgrade upgrade = this.upgrades_container.upgrades.First(a => a.type == upgradeType);
     upgrade.step = this.GetUpgradeStep(upgradeType);
     return upgrade;
   }
@@ -465,7 +465,7 @@ public class RuntimeGDK : MonoBehaviour
       return;
     this.Save();
     this.SendBackNotifications();
-    RuntimeGDK.runtime = (RuntimeGDK) null;
+    RuntimeGDK.runtime = null;
   }
 
   private void OnGUI()
@@ -477,18 +477,18 @@ public class RuntimeGDK : MonoBehaviour
     int minHeight = 9;
     // Button font size is 70% of screen height split over 9 rows and halved, rounded, capped at
     // 35; e.g. a height of 720 gives 28, and each button is twice that tall.
-    int val1 = (int) ((double) Screen.height * 0.699999988079071 / (double) minHeight / 2.0 + 0.5);
+    int val1 = (int) ((double) Screen.height * 0.7f / minHeight / 2.0 + 0.5);
     int a1 = Mathf.Min(val1, 35);
     int num1 = a1 * 2;
     int num2 = GUI.skin.button.fontSize;
     FontStyle num3 = GUI.skin.button.fontStyle;
     GUI.skin.button.fontSize = a1;
     GUI.skin.button.fontStyle = FontStyle.Bold;
-    GUILayout.Space((float) ((double) Screen.height * 0.200000002980232));
+    GUILayout.Space(Screen.height * 0.2f);
     // The toggle button shows the current frame rate, computed from the smoothed delta time.
-    if (GUILayout.Button((1.0 / (double) Time.smoothDeltaTime).ToString("F2"), new GUILayoutOption[1]
+    if (GUILayout.Button((1.0 / Time.smoothDeltaTime).ToString("F2"), new GUILayoutOption[1]
     {
-      GUILayout.Height((float) (num1 / 2))
+      GUILayout.Height(num1 / 2)
     }))
       this.isShowingDebugGUI = !this.isShowingDebugGUI;
     bool flag1 = false;
@@ -497,7 +497,7 @@ public class RuntimeGDK : MonoBehaviour
     {
       if (GUILayout.Button("Open all levels", new GUILayoutOption[1]
       {
-        GUILayout.Height((float) num1)
+        GUILayout.Height(num1)
       }))
       {
         PlayerPrefs.SetInt("levelToPlay", RuntimeGDK.runtime.levels.Keys.Max());
@@ -515,7 +515,7 @@ public class RuntimeGDK : MonoBehaviour
       }
       if (GUILayout.Button("Close all levels[ Restart need ]", new GUILayoutOption[1]
       {
-        GUILayout.Height((float) num1)
+        GUILayout.Height(num1)
       }))
       {
         this.resetCurrency();
@@ -568,14 +568,14 @@ public class RuntimeGDK : MonoBehaviour
         flag2 = true;
         GlobalDataKeeper.isLoaded = false;
         GlobalDataKeeper.wasInited = false;
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level1, false);
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level2, false);
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level3, false);
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level6, false);
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level10, false);
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level14, false);
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level12, false);
-        PlayerPrefsX.SetBool("Tutor" + (object) TutorialTypes.Level8, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level1, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level2, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level3, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level6, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level10, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level14, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level12, false);
+        PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level8, false);
         PlayerPrefsX.SetBool("MapTutor1", false);
         PlayerPrefsX.SetBool("MapTutor3", false);
         PlayerPrefsX.SetBool("MapTutor6", false);
@@ -595,7 +595,7 @@ public class RuntimeGDK : MonoBehaviour
       }
       if (GUILayout.Button("Reset currency", new GUILayoutOption[1]
       {
-        GUILayout.Height((float) num1)
+        GUILayout.Height(num1)
       }))
       {
         this.resetCurrency();
@@ -603,17 +603,17 @@ public class RuntimeGDK : MonoBehaviour
       }
       if (GUILayout.Button("Add 10000 stars", new GUILayoutOption[1]
       {
-        GUILayout.Height((float) num1)
+        GUILayout.Height(num1)
       }))
         GlobalDataKeeper.goldCount += 10000;
       if (GUILayout.Button("+ one Day", new GUILayoutOption[1]
       {
-        GUILayout.Height((float) num1)
+        GUILayout.Height(num1)
       }))
         RuntimeGDK.time_lastActionGain = RuntimeGDK.time_lastActionGain.AddDays(-1.0);
       if (GUILayout.Button("+ two Days", new GUILayoutOption[1]
       {
-        GUILayout.Height((float) num1)
+        GUILayout.Height(num1)
       }))
         RuntimeGDK.time_lastActionGain = RuntimeGDK.time_lastActionGain.AddDays(-2.0);
     }
@@ -629,10 +629,10 @@ public class RuntimeGDK : MonoBehaviour
     RuntimeGDK gameObject1 = RuntimeGDK.runtime;
     // The static reference is cleared before Destroy so that OnDestroy sees runtime != this and
     // skips its own Save, which would otherwise write the pre-reset state back.
-    RuntimeGDK.runtime = (RuntimeGDK) null;
+    RuntimeGDK.runtime = null;
     UnityEngine.Object.Destroy(gameObject1.gameObject);
     ItemsKeeper gameObject2 = ItemsKeeper.runtime;
-    ItemsKeeper.runtime = (ItemsKeeper) null;
+    ItemsKeeper.runtime = null;
     UnityEngine.Object.Destroy(gameObject2.gameObject);
     if (!flag2)
     {
@@ -724,7 +724,7 @@ public class RuntimeGDK : MonoBehaviour
       {
         // The delay is the death time plus the revival minutes minus now; once that time has
         // passed, the value is zero or negative.
-        EtceteraAndroid.scheduleNotification((long) heroDeadState.DeadTime.AddMinutes((double) this.prefab_Levels.minute_HeroReanimate).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, string.Format("{0} {1}", (object) SocialNetworkMessages.HeroName(heroDeadState.Hero.ToString()), (object) SocialNetworkMessages.ReanimateMessage), string.Empty, string.Empty, -1);
+        EtceteraAndroid.scheduleNotification((long) heroDeadState.DeadTime.AddMinutes(this.prefab_Levels.minute_HeroReanimate).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, string.Format("{0} {1}", SocialNetworkMessages.HeroName(heroDeadState.Hero.ToString()), SocialNetworkMessages.ReanimateMessage), string.Empty, string.Empty, -1);
       }
     }
   }
@@ -772,17 +772,17 @@ public class RuntimeGDK : MonoBehaviour
       if (heroDeadState.Hero == heroName)
         return heroDeadState;
     }
-    return (HeroState) null;
+    return null;
   }
 
   public HeroState GetHeroState(string heroName)
   {
     foreach (HeroState heroDeadState in this.heroDeadStates)
     {
-      if (((object) heroDeadState.Hero).ToString() == heroName)
+      if (heroDeadState.Hero.ToString() == heroName)
         return heroDeadState;
     }
-    return (HeroState) null;
+    return null;
   }
 
   public void ReanimateHero(HeroName heroName)
