@@ -251,9 +251,9 @@ public class RuntimeGDK : MonoBehaviour
     this.levels = new Dictionary<int, LevelInfo>();
     // Level numbers of 100 and above are excluded from progress tracking, as are null entries in
     // the prefab list.
-    List<int> list1 = this.prefab_Levels.levels.Where(a => a != null).Select(a => a.levelNum).Where(num => num < 100).ToList();
-    list1.Sort();
-    foreach (int num in list1)
+    List<int> levelNums = this.prefab_Levels.levels.Where(a => a != null).Select(a => a.levelNum).Where(num => num < 100).ToList();
+    levelNums.Sort();
+    foreach (int num in levelNums)
     {
       LevelInfo levelInfo = new LevelInfo();
       levelInfo.num = num;
@@ -271,16 +271,16 @@ public class RuntimeGDK : MonoBehaviour
       if (!this.levels.ContainsKey(levelInfo.num))
         this.levels.Add(levelInfo.num, levelInfo);
     }
-    int key1 = PlayerPrefs.GetInt("lastPlayedLevel", 1);
+    int lastPlayedNum = PlayerPrefs.GetInt("lastPlayedLevel", 1);
     // Falls back to the lowest level number when the saved level no longer exists; with no levels
     // at all lastPlayedLevel stays null and Save would throw on it.
-    if (this.levels.ContainsKey(key1))
-      this.lastPlayedLevel = this.levels[key1];
+    if (this.levels.ContainsKey(lastPlayedNum))
+      this.lastPlayedLevel = this.levels[lastPlayedNum];
     else if (this.levels.Keys.Count > 0)
       this.lastPlayedLevel = this.levels[this.levels.Keys.Min()];
-    int key2 = PlayerPrefs.GetInt("levelToPlay", 1);
-    if (this.levels.ContainsKey(key2))
-      this.levelToPlay = this.levels[key2];
+    int levelToPlayNum = PlayerPrefs.GetInt("levelToPlay", 1);
+    if (this.levels.ContainsKey(levelToPlayNum))
+      this.levelToPlay = this.levels[levelToPlayNum];
     else if (this.levels.Keys.Count > 0)
       this.levelToPlay = this.levels[this.levels.Keys.Min()];
     // Goes through the property setter, so event_selectedLevelChanged fires if a listener is
@@ -395,12 +395,12 @@ public class RuntimeGDK : MonoBehaviour
   {
     // Advances only to the next consecutive number; a gap in level numbering stops progression
     // even when higher levels exist.
-    int num1 = RuntimeGDK.runtime.levels.Keys.Max();
-    int num2 = this.levelToPlay.num;
-    ++num2;
-    if (num2 > num1 || !this.levels.ContainsKey(num2))
+    int maxLevelNum = RuntimeGDK.runtime.levels.Keys.Max();
+    int nextLevelNum = this.levelToPlay.num;
+    ++nextLevelNum;
+    if (nextLevelNum > maxLevelNum || !this.levels.ContainsKey(nextLevelNum))
       return false;
-    this.levelToPlay = this.levels[num2];
+    this.levelToPlay = this.levels[nextLevelNum];
     // Saves immediately so the unlocked level persists even if the app is killed before the next
     // pause.
     this.Save();
@@ -410,15 +410,15 @@ public class RuntimeGDK : MonoBehaviour
 
   public float GetUpgradeValue(TrapsUpgrades upgrade)
   {
-    Upgrade upgrade1 = this.upgrades_container.upgrades.FirstOrDefault(a => a.type == upgrade);
-    if (upgrade1 == null)
+    Upgrade upgradeData = this.upgrades_container.upgrades.FirstOrDefault(a => a.type == upgrade);
+    if (upgradeData == null)
       return 0.0f;
     // Refreshes the cached step from bought-upgrade data. Step 0 means not bought; step n reads
     // valuesBySteps[n-1], e.g. step 2 returns the second value.
-    upgrade1.step = this.GetUpgradeStep(upgrade);
-    if (upgrade1.step == 0)
+    upgradeData.step = this.GetUpgradeStep(upgrade);
+    if (upgradeData.step == 0)
       return 0.0f;
-    return upgrade1.valuesBySteps[upgrade1.step - 1];
+    return upgradeData.valuesBySteps[upgradeData.step - 1];
   }
 
   public int GetUpgradeStep(TrapsUpgrades upgrade)
@@ -474,30 +474,29 @@ public class RuntimeGDK : MonoBehaviour
       return;
     if (Application.loadedLevelName != "LevelSelect")
       return;
-    int minHeight = 9;
+    int rowCount = 9;
     // Button font size is 70% of screen height split over 9 rows and halved, rounded, capped at
     // 35; e.g. a height of 720 gives 28, and each button is twice that tall.
-    int val1 = (int) ((double) Screen.height * 0.7f / minHeight / 2.0 + 0.5);
-    int a1 = Mathf.Min(val1, 35);
-    int num1 = a1 * 2;
-    int num2 = GUI.skin.button.fontSize;
-    FontStyle num3 = GUI.skin.button.fontStyle;
-    GUI.skin.button.fontSize = a1;
+    int fontSize = Mathf.Min((int) ((double) Screen.height * 0.7f / rowCount / 2.0 + 0.5), 35);
+    int buttonHeight = fontSize * 2;
+    int savedFontSize = GUI.skin.button.fontSize;
+    FontStyle savedFontStyle = GUI.skin.button.fontStyle;
+    GUI.skin.button.fontSize = fontSize;
     GUI.skin.button.fontStyle = FontStyle.Bold;
     GUILayout.Space(Screen.height * 0.2f);
     // The toggle button shows the current frame rate, computed from the smoothed delta time.
     if (GUILayout.Button((1.0 / Time.smoothDeltaTime).ToString("F2"), new GUILayoutOption[1]
     {
-      GUILayout.Height(num1 / 2)
+      GUILayout.Height(buttonHeight / 2)
     }))
       this.isShowingDebugGUI = !this.isShowingDebugGUI;
-    bool flag1 = false;
-    bool flag2 = false;
+    bool mustReload = false;
+    bool isFullReset = false;
     if (this.isShowingDebugGUI)
     {
       if (GUILayout.Button("Open all levels", new GUILayoutOption[1]
       {
-        GUILayout.Height(num1)
+        GUILayout.Height(buttonHeight)
       }))
       {
         PlayerPrefs.SetInt("levelToPlay", RuntimeGDK.runtime.levels.Keys.Max());
@@ -511,11 +510,11 @@ public class RuntimeGDK : MonoBehaviour
         }
         RuntimeGDK.runtime.Save();
         PlayerPrefs.Save();
-        flag1 = true;
+        mustReload = true;
       }
       if (GUILayout.Button("Close all levels[ Restart need ]", new GUILayoutOption[1]
       {
-        GUILayout.Height(num1)
+        GUILayout.Height(buttonHeight)
       }))
       {
         this.resetCurrency();
@@ -564,8 +563,8 @@ public class RuntimeGDK : MonoBehaviour
           RuntimeGDK.runtime.heroSlotsHeroes[index] = HeroName.None;
           RuntimeGDK.runtime.heroSlotsStates[index] = Inventory_HeroButton.State.locked;
         }
-        flag1 = true;
-        flag2 = true;
+        mustReload = true;
+        isFullReset = true;
         GlobalDataKeeper.isLoaded = false;
         GlobalDataKeeper.wasInited = false;
         PlayerPrefsX.SetBool("Tutor" + TutorialTypes.Level1, false);
@@ -595,46 +594,46 @@ public class RuntimeGDK : MonoBehaviour
       }
       if (GUILayout.Button("Reset currency", new GUILayoutOption[1]
       {
-        GUILayout.Height(num1)
+        GUILayout.Height(buttonHeight)
       }))
       {
         this.resetCurrency();
-        flag1 = true;
+        mustReload = true;
       }
       if (GUILayout.Button("Add 10000 stars", new GUILayoutOption[1]
       {
-        GUILayout.Height(num1)
+        GUILayout.Height(buttonHeight)
       }))
         GlobalDataKeeper.goldCount += 10000;
       if (GUILayout.Button("+ one Day", new GUILayoutOption[1]
       {
-        GUILayout.Height(num1)
+        GUILayout.Height(buttonHeight)
       }))
         RuntimeGDK.time_lastActionGain = RuntimeGDK.time_lastActionGain.AddDays(-1.0);
       if (GUILayout.Button("+ two Days", new GUILayoutOption[1]
       {
-        GUILayout.Height(num1)
+        GUILayout.Height(buttonHeight)
       }))
         RuntimeGDK.time_lastActionGain = RuntimeGDK.time_lastActionGain.AddDays(-2.0);
     }
     // The shared skin is restored every frame because GUI.skin changes would otherwise leak into
     // other OnGUI code.
-    GUI.skin.button.fontSize = num2;
-    GUI.skin.button.fontStyle = num3;
-    if (!flag1)
+    GUI.skin.button.fontSize = savedFontSize;
+    GUI.skin.button.fontStyle = savedFontStyle;
+    if (!mustReload)
       return;
     // dbg_ statics survive the destroyed instance; the next Awake copies them into the new
     // singleton and then clears them.
     RuntimeGDK.dbg_isFromLevel = true;
-    RuntimeGDK gameObject1 = RuntimeGDK.runtime;
+    RuntimeGDK oldRuntime = RuntimeGDK.runtime;
     // The static reference is cleared before Destroy so that OnDestroy sees runtime != this and
     // skips its own Save, which would otherwise write the pre-reset state back.
     RuntimeGDK.runtime = null;
-    UnityEngine.Object.Destroy(gameObject1.gameObject);
-    ItemsKeeper gameObject2 = ItemsKeeper.runtime;
+    UnityEngine.Object.Destroy(oldRuntime.gameObject);
+    ItemsKeeper oldItemsKeeper = ItemsKeeper.runtime;
     ItemsKeeper.runtime = null;
-    UnityEngine.Object.Destroy(gameObject2.gameObject);
-    if (!flag2)
+    UnityEngine.Object.Destroy(oldItemsKeeper.gameObject);
+    if (!isFullReset)
     {
       Application.LoadLevel(Application.loadedLevel);
     }
