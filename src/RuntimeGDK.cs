@@ -485,19 +485,13 @@ public class RuntimeGDK : MonoBehaviour
     GUI.skin.button.fontStyle = FontStyle.Bold;
     GUILayout.Space(Screen.height * 0.2f);
     // The toggle button shows the current frame rate, computed from the smoothed delta time.
-    if (GUILayout.Button((1.0 / Time.smoothDeltaTime).ToString("F2"), new GUILayoutOption[1]
-    {
-      GUILayout.Height(buttonHeight / 2)
-    }))
+    if (GUILayout.Button((1.0 / Time.smoothDeltaTime).ToString("F2"), GUILayout.Height(buttonHeight / 2)))
       this.isShowingDebugGUI = !this.isShowingDebugGUI;
     bool mustReload = false;
     bool isFullReset = false;
     if (this.isShowingDebugGUI)
     {
-      if (GUILayout.Button("Open all levels", new GUILayoutOption[1]
-      {
-        GUILayout.Height(buttonHeight)
-      }))
+      if (GUILayout.Button("Open all levels", GUILayout.Height(buttonHeight)))
       {
         PlayerPrefs.SetInt("levelToPlay", RuntimeGDK.runtime.levels.Keys.Max());
         PlayerPrefs.SetInt("isMustShowFirstSessionAnim", 0);
@@ -512,10 +506,7 @@ public class RuntimeGDK : MonoBehaviour
         PlayerPrefs.Save();
         mustReload = true;
       }
-      if (GUILayout.Button("Close all levels[ Restart need ]", new GUILayoutOption[1]
-      {
-        GUILayout.Height(buttonHeight)
-      }))
+      if (GUILayout.Button("Close all levels[ Restart need ]", GUILayout.Height(buttonHeight)))
       {
         this.resetCurrency();
         this.FirstBuyEnable = false;
@@ -592,28 +583,16 @@ public class RuntimeGDK : MonoBehaviour
         // well; the flags set above only matter until this line.
         PlayerPrefs.DeleteAll();
       }
-      if (GUILayout.Button("Reset currency", new GUILayoutOption[1]
-      {
-        GUILayout.Height(buttonHeight)
-      }))
+      if (GUILayout.Button("Reset currency", GUILayout.Height(buttonHeight)))
       {
         this.resetCurrency();
         mustReload = true;
       }
-      if (GUILayout.Button("Add 10000 stars", new GUILayoutOption[1]
-      {
-        GUILayout.Height(buttonHeight)
-      }))
+      if (GUILayout.Button("Add 10000 stars", GUILayout.Height(buttonHeight)))
         GlobalDataKeeper.goldCount += 10000;
-      if (GUILayout.Button("+ one Day", new GUILayoutOption[1]
-      {
-        GUILayout.Height(buttonHeight)
-      }))
+      if (GUILayout.Button("+ one Day", GUILayout.Height(buttonHeight)))
         RuntimeGDK.time_lastActionGain = RuntimeGDK.time_lastActionGain.AddDays(-1.0);
-      if (GUILayout.Button("+ two Days", new GUILayoutOption[1]
-      {
-        GUILayout.Height(buttonHeight)
-      }))
+      if (GUILayout.Button("+ two Days", GUILayout.Height(buttonHeight)))
         RuntimeGDK.time_lastActionGain = RuntimeGDK.time_lastActionGain.AddDays(-2.0);
     }
     // The shared skin is restored every frame because GUI.skin changes would otherwise leak into
