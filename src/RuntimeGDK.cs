@@ -679,16 +679,11 @@ public class RuntimeGDK : MonoBehaviour
     // day reminders below or it would cancel them too.
     SendReanimateHeroNatification();
     // The delay is a span of whole days expressed in seconds, e.g. AddDays(1) gives about 86400.
-    int n1 = EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(1).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day1, string.Empty, string.Empty, -1);
-    NotifList.Add(n1);
-    int n2 = EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(3).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day3, string.Empty, string.Empty, -1);
-    NotifList.Add(n2);
-    int n3 = EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(7).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day7, string.Empty, string.Empty, -1);
-    NotifList.Add(n3);
-    int n4 = EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(15).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day15, string.Empty, string.Empty, -1);
-    NotifList.Add(n4);
-    int n5 = EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(30).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day30, string.Empty, string.Empty, -1);
-    NotifList.Add(n5);
+    NotifList.Add(EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(1).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day1, string.Empty, string.Empty, -1));
+    NotifList.Add(EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(3).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day3, string.Empty, string.Empty, -1));
+    NotifList.Add(EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(7).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day7, string.Empty, string.Empty, -1));
+    NotifList.Add(EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(15).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day15, string.Empty, string.Empty, -1));
+    NotifList.Add(EtceteraAndroid.scheduleNotification((long)System.DateTime.Now.AddDays(30).Subtract(System.DateTime.Now).TotalSeconds, GameApi.GameName, SocialNetworkMessages.Day30, string.Empty, string.Empty, -1));
   }
 
   private void SendReanimateHeroNatification()
