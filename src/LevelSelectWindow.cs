@@ -86,7 +86,7 @@ public class LevelSelectWindow : BaseWindow
 
 
 
-    if ((UnityEngine.Object)SoundConstructor.runtime != (UnityEngine.Object)null)
+    if (SoundConstructor.runtime != null)
 
       SoundConstructor.runtime.SoundPlay("Menu_Music", true);
 
@@ -605,7 +605,7 @@ public class LevelSelectWindow : BaseWindow
 
   {
 
-    LevelButton lvlBtn = (LevelButton) null;
+    LevelButton lvlBtn = null;
 
 
 
@@ -622,13 +622,13 @@ public class LevelSelectWindow : BaseWindow
 
 
     // Falls back to the lowest open level; returns without scrolling if none is open.
-    if ((UnityEngine.Object) lvlBtn == (UnityEngine.Object) null)
+    if (lvlBtn == null)
 
       lvlBtn = this.lvlBtns.FirstOrDefault(a => a.isOpened);
 
 
 
-    if (!((UnityEngine.Object) lvlBtn != (UnityEngine.Object) null))
+    if (lvlBtn == null)
 
       return;
 
@@ -682,15 +682,15 @@ public class LevelSelectWindow : BaseWindow
 
   {
 
-    if ((UnityEngine.Object) this.curCenterOnChild != (UnityEngine.Object) null)
+    if (this.curCenterOnChild != null)
 
       this.curCenterOnChild.SendMessage("onSpringFinished", SendMessageOptions.DontRequireReceiver);
 
 
 
-    if ((UnityEngine.Object) obj == (UnityEngine.Object) null)
+    if (obj == null)
 
-      return (SSSCenterOnChild) null;
+      return null;
 
 
 
@@ -830,7 +830,7 @@ public class LevelSelectWindow : BaseWindow
 
 
 
-    list.ForEach((Action<TweenScale>) (a => UnityEngine.Object.Destroy((UnityEngine.Object) a)));
+    list.ForEach(a => UnityEngine.Object.Destroy(a));
 
     this.starsAnimFinished();
 
@@ -872,7 +872,7 @@ public class LevelSelectWindow : BaseWindow
 
     
 
-    if ((UnityEngine.Object) lvlBtn != (UnityEngine.Object) null)
+    if (lvlBtn != null)
 
     {
 
@@ -906,7 +906,7 @@ public class LevelSelectWindow : BaseWindow
 
   {
 
-    this.centerOnObject((GameObject) null);
+    this.centerOnObject(null);
 
   }
 
@@ -917,7 +917,7 @@ public class LevelSelectWindow : BaseWindow
   {
 
     // Unsubscribes StartAnim from MenuController as this window is destroyed.
-    if ((UnityEngine.Object)MenuController.runtime != (UnityEngine.Object)null)
+    if (MenuController.runtime != null)
 
       MenuController.runtime.OnTransitWindowClosed -= new MenuController.TransitWindowClosed(StartAnim);
 

@@ -78,11 +78,11 @@ public class WindowThrough : BaseWindow
 
     // Back from the inventory closes any open popup, reopens window 0 and snaps the map to the
     // current level; otherwise it leaves the map for the main menu.
-    if ((UnityEngine.Object) WindowInventory.runtime != (UnityEngine.Object) null && WindowInventory.runtime.gameObject.activeSelf)
+    if (WindowInventory.runtime != null && WindowInventory.runtime.gameObject.activeSelf)
 
     {
 
-      if ((UnityEngine.Object) WindowPopup.runtime != (UnityEngine.Object) null && WindowPopup.runtime.gameObject.activeSelf)
+      if (WindowPopup.runtime != null && WindowPopup.runtime.gameObject.activeSelf)
 
         MenuController.runtime.CloseWindow(MenuController.runtime.popupWindow);
 
@@ -99,7 +99,7 @@ public class WindowThrough : BaseWindow
     {
 
       // Does nothing unless the level map exists and is active.
-      if (!((UnityEngine.Object)LevelSelectWindow.runtime != (UnityEngine.Object)null) || !(LevelSelectWindow.runtime.gameObject.activeSelf))
+      if (LevelSelectWindow.runtime == null || !LevelSelectWindow.runtime.gameObject.activeSelf)
 
         return;
 
@@ -175,13 +175,13 @@ public class WindowThrough : BaseWindow
   {
 
     // Clears the static only if it still points here, so a newer header is kept.
-    if (!((UnityEngine.Object) WindowThrough.runtime == (UnityEngine.Object) this))
+    if (WindowThrough.runtime != this)
 
       return;
 
 
 
-    WindowThrough.runtime = (WindowThrough) null;
+    WindowThrough.runtime = null;
 
   }
 
