@@ -115,7 +115,7 @@ public class LevelButton : MonoBehaviour {
 			waypointsToLevel.ForEach(a => a.gameObject.SetActive(isWaypointsEnabled));
 		}
 		
-		((Component)lbl_LevelNum).gameObject.SetActive((RuntimeGDK.runtime.levelToPlay.num >= levelNum));
+		lbl_LevelNum.gameObject.SetActive((RuntimeGDK.runtime.levelToPlay.num >= levelNum));
 
 		if (RuntimeGDK.runtime.isFromLevel) {
 			CheckInfoMessage();
