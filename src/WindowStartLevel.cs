@@ -51,10 +51,10 @@ public class WindowStartLevel : MonoBehaviour
 	    RuntimeGDK.runtime.isNewLevelOpened = false;
 
 		// Includes inactive children, so widgets hidden at load time are still restored later.
-		List<UIWidget> wdg = lockStartButton.GetComponentsInChildren<UIWidget>(true).ToList();
-		foreach (UIWidget cmpl in wdg)
+		List<UIWidget> widgets = lockStartButton.GetComponentsInChildren<UIWidget>(true).ToList();
+		foreach (UIWidget widget in widgets)
 		{
-			lockStartButtonsWidgets.Add(cmpl, cmpl.color);
+			lockStartButtonsWidgets.Add(widget, widget.color);
 		}
 
 		// Dictionary.Add throws on a duplicate key, so a widget listed here that is also a child
