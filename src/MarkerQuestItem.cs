@@ -77,8 +77,8 @@ public class MarkerQuestItem : MonoBehaviour {
 				vector = down;
 				break;
 		}
-		float counter = 0.2f;
-		TweenPosition.Begin(sprite,counter,vector);
+		float duration = 0.2f;
+		TweenPosition.Begin(sprite,duration,vector);
 	}
 	private void Emergence()
 	{
@@ -92,14 +92,14 @@ public class MarkerQuestItem : MonoBehaviour {
 	}
 	public void bntMarkerClick()
 	{
-		int forward = 0;
+		int heroIndex = 0;
 		// Ranges that pick the second tutor hero; both bounds are inclusive.
 		if ((this.levelStart>=9&&this.levelEnd<=13)||(this.levelStart>=13&&this.levelEnd<=18))
 		{
-			forward = 1;
+			heroIndex = 1;
 		}
 		LevelSelectWindow.runtime.ClearTutorialStep();
-		MarkersQuestController.runtime.tutorController.ChangeHero(forward);
+		MarkersQuestController.runtime.tutorController.ChangeHero(heroIndex);
 		MarkersQuestController.runtime.tutorController.ShowGUITutorWindow(tutorName,null,TutorialLabelPosition.TopLeft,new Vector2(),true);
 	}
 	
