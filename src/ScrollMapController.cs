@@ -30,11 +30,11 @@ public class ScrollMapController : MonoBehaviour {
     {
         dragPanel = gameObject.GetComponent<UIDragPanelContents>();
         mainPanel = dragPanel.draggablePanel.gameObject.GetComponent<UIPanel>();
-        float min = (mapObject.localScale.y < mapObject.localScale.x) ? mapObject.localScale.y : mapObject.localScale.x;
-        float max = (mainPanel.clipRange.w < mainPanel.clipRange.z) ? mainPanel.clipRange.w : mainPanel.clipRange.z;
+        float minMapScale = (mapObject.localScale.y < mapObject.localScale.x) ? mapObject.localScale.y : mapObject.localScale.x;
+        float minClipSide = (mainPanel.clipRange.w < mainPanel.clipRange.z) ? mainPanel.clipRange.w : mainPanel.clipRange.z;
         // Smaller clip side divided by smaller map scale, e.g. a 640×960 clip and a map scale of
         // 800 give 0.8.
-        MinScale = max / min;
+        MinScale = minClipSide / minMapScale;
         MaxMap();
     }
 
@@ -162,8 +162,8 @@ public class ScrollMapController : MonoBehaviour {
         scale = MaxScale;
         // Within the top 10% of the range, a double tap zooms out. With 1 and 1.4 the threshold is
         // 1.36.
-        float dd = MaxScale - (MaxScale - MinScale) * 0.1f;
-        if (RuntimeGDK.runtime.mapScale > dd)
+        float zoomOutThreshold = MaxScale - (MaxScale - MinScale) * 0.1f;
+        if (RuntimeGDK.runtime.mapScale > zoomOutThreshold)
         {
             Debug.Log("OnDoubleClick min");
             scale = MinScale;
