@@ -68,9 +68,7 @@ public class Common
 
     public static bool showConfirmDialog(string text = "Sure?O_o", string btnYesText = "Yes", string btnNoText = "No")
     {
-        bool returned;
-        returned = true;
-        return returned;
+        return true;
     }
 
     /// <summary>
